@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class GemsAddAnim : MonoBehaviour {
+
+    public MoreGems more;
+
+	public void AnimFin()
+    {
+        more.AddGems();
+    }
+}

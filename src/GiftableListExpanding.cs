@@ -1,0 +1,19 @@
+using UnityEngine;
+
+/// <summary>
+/// Passes expand and collapse completion on to the gift list.
+/// </summary>
+public class GiftableListExpanding : MonoBehaviour
+{
+    public GiftsFriendList giftablelist;
+
+    public void ExpendComplete()
+    {
+        giftablelist.OnExpend();
+    }
+
+    public void CollapseComplete()
+    {
+        giftablelist.OnCollapse();
+    }
+}

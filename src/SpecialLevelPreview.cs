@@ -1,0 +1,57 @@
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+using TMPro;
+
+public class SpecialLevelPreview : MonoBehaviour
+{
+    public LevelManager levelManager;
+    public GameObject Panel;
+    public GameObject btnGo;
+    public GameObject textReady;
+
+    public TextMeshProUGUI description,costText,costTextBtn;
+
+    int levelid;
+    bool enoughGems=false;
+
+	public void SetSettings(int level,int cost,string desc)
+	{
+		levelid=level;
+		description.text=desc;
+		costText.text="Cost : "+cost;
+		costTextBtn.text="- "+cost;
+        // Cost equal to the gem count is affordable; only a strictly higher cost greys out the
+        // button.
+        if (cost > levelManager.GemsNumber)
+        {
+            enoughGems = false;
+            btnGo.GetComponent<Image>().color = new Color(0.55f,0.55f,0.55f,0.55f);
+            textReady.SetActive(false);
+        }
+        else
+        {
+            enoughGems = true ;
+            btnGo.GetComponent<Image>().color = Color.white; 
+            textReady.SetActive(true);
+
+        }
+
+        gameObject.SetActive(true);
+		// The popup is activated first, then the opening tween restarts from the beginning on
+		// every call.
+		Panel.GetComponent<DOTweenAnimation>().DORestartById("0");
+	}
+
+
+	public void tryLevel()
+	{
+		levelManager.GoToLevel(levelid);
+
+	}
+
+	public void Hide()
+	{
+		gameObject.SetActive(false);
+	}
+}
