@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Internal;
 
 /// <summary>
 /// Turns held or new mouse presses into collecting, grass planting or custom button clicks.

@@ -37,12 +37,6 @@ public enum IngredientUnit
 	Piece
 }
 
-public enum LevelType
-{
-	NORMAL,
-	SPECIAL
-}
-
 public enum LevelState
 {
 	/// <summary>

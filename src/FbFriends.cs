@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using TMPro;
 using Fbctr;
-using fbctr;
 
 public class FbFriends : MonoBehaviour
 {

@@ -4,7 +4,6 @@ using Facebook.Unity;
 using Fbctr;
 using DG.Tweening;
 using TMPro;
-using fbctr;
 
 public class FbPicture : MonoBehaviour
 {

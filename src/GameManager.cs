@@ -144,7 +144,7 @@ public class GameManager : MonoBehaviour {
 				int quantity = (int)initAnimal ["quantity"];
 				// A dog type id in initAnimals goes to the dogs manager and is not counted in
 				// initAnimals, so dog and animal ids must not overlap.
-				if(type == (int)(DogType.Bob)){
+				if(type == (int)(DogType.Dog1)){
 					mapper.dogsManager.initAnimals((DogType)type,quantity);
 				}else {
 					// A repeated animal type in the config throws on Add.

@@ -7,7 +7,6 @@ using Facebook.Unity;
 using DG.Tweening;
 using TMPro;
 
-using fbctr;
 
 [System.SerializableAttribute()]
 public class GiftsFriendList : MonoBehaviour

@@ -330,7 +330,7 @@ public class GlobalScript : MonoBehaviour
                 
             }
         }
-        if (!levelsInfo.ContainsKey(levelNumber + 1) && levelObject.Stars > 0 && levelsInfo[levelNumber].type == LevelObject.LevelType.normal)
+        if (!levelsInfo.ContainsKey(levelNumber + 1) && levelObject.Stars > 0 && levelsInfo[levelNumber].type == LevelType.NORMAL)
         {
             LevelObject tmp = new LevelObject();
             newRevealedLevel = levelNumber + 1;

@@ -1,18 +1,13 @@
 using System.Collections;
 using System.Diagnostics;
 using System.Collections.Generic;
-using SimpleJSON;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using System.IO;
 using UnityEngine.UI;
 using DG.Tweening;
-using UnityEngine.Advertisements;
 using Debug = UnityEngine.Debug;
-using UnityEngine.SocialPlatforms;
-using UnityEngine.Networking;
 using BestHTTP;
-using FullSerializer;
 /// <summary>
 /// Map screen controller: routes level taps to the game scene, scrolls the map to the last played
 /// level and holds the leaderboard entries grouped by level.

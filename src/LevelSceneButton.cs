@@ -1,4 +1,3 @@
-using TutorialSpace;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

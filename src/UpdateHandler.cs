@@ -2,7 +2,6 @@ using System.Threading;
 using UnityEngine;
 using BestHTTP;
 using System;
-using UnityEngine.Networking;
 using TMPro;
 public class UpdateHandler : MonoBehaviour {
     [SerializeField]
