@@ -67,6 +67,7 @@ namespace UnityEngine
         /// <summary>A press at a screen point: held from the next frame on, GetMouseButtonDown true in that frame.</summary>
         public static void MouseDown(Vector2 screenPoint) => Input.Press(screenPoint);
         public static void MouseUp() => Input.Release();
+        public static void MouseMove(Vector2 screenPoint) => Input.mousePosition = screenPoint;
 
         public static void Post(Action a) => posted.Enqueue(a);
         public static void Track(Task t) { lock (tracked) tracked.Add(t); }
@@ -176,7 +177,7 @@ namespace UnityEngine
         internal static void AddRoot(GameObject go) { if (!go.asset && !go.destroyed && !roots.Contains(go)) roots.Add(go); }
         internal static void RemoveRoot(GameObject go) => roots.Remove(go);
         internal static int RootIndex(GameObject go) => roots.IndexOf(go);
-        internal static IEnumerable<GameObject> Roots() => roots.Where(r => !r.destroyed).ToArray();
+        public static IEnumerable<GameObject> Roots() => roots.Where(r => !r.destroyed).ToArray();
         internal static IEnumerable<GameObject> LiveObjects()
         {
             var list = new List<GameObject>();

@@ -1,0 +1,8 @@
+// A farm level.
+namespace Host
+{
+    public static class GameScene
+    {
+        public static void Build() { }
+    }
+}

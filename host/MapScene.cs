@@ -1,0 +1,8 @@
+// The level map.
+namespace Host
+{
+    public static class MapScene
+    {
+        public static void Build() { }
+    }
+}
