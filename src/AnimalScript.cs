@@ -182,7 +182,7 @@ public class AnimalScript : MonoBehaviour
                         newRotationTarget = true;
                     }
 
-                    if (Vector2.Distance(transform.position, lockedTargetPos) < targetDetictionRang || (Vector2.Distance(transform.position, lockedTargetPos) > Vector2.Distance(transform.position, lockedTargetPos) && tmpAngle < 90))
+                    if (Vector2.Distance(transform.position, lockedTargetPos) < targetDetictionRang || (Vector2.Distance(transform.position, lockedTargetPos) > distanceTagerRemain && tmpAngle < 90))
                     {
                         reachedTarget();
                     }

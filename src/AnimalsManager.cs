@@ -57,7 +57,7 @@ public class AnimalsManager : MonoBehaviour
         animal.transform.localPosition = pos;
         animal.GetComponent<AnimalScript2>().Go(topLeft, bottomRight);
         
-        mapper.missionManager.ActionDone(MissionAction.Have, (int)animalType);
+        mapper.missionManager.ActionDone(MissionAction.Have, (int)animalType, 1);
 
         if (withSmoke)
         {

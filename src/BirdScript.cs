@@ -296,7 +296,7 @@ public class BirdScript : ItemScript
 			boxCollider2D.enabled = false;
 
 			// we change it to Go to the warehouse
-			transform.DOLocalMove(mapper.warehouseScript.transform.position, 0.5f).SetAs(tp).OnComplete(delegate
+			transform.DOLocalMove(mapper.warehouseScript.transform.localPosition, 0.5f).SetAs(tp).OnComplete(delegate
 			{
                 PushToPool();
             });

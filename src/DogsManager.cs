@@ -23,7 +23,7 @@ public class DogsManager : MonoBehaviour
         dog.transform.localPosition = pos;
         dog.GetComponent<DogScript>().Go(topLeft, bottomRight);
 
-        mapper.missionManager.ActionDone(MissionAction.Have, (int)dogType);
+        mapper.missionManager.ActionDone(MissionAction.Have, (int)dogType, 1);
 
         if (withSmoke)
         {

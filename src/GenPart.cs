@@ -20,10 +20,10 @@ public class GenPart : MonoBehaviour
 
 
         GameObject o2 = Resources.Load("Particles/SmokeBulk") as GameObject;
-        smokeBulk = Instantiate(o2, new Vector3(1000, 1000, 1000), o.transform.rotation) as GameObject;
+        smokeBulk = Instantiate(o2, new Vector3(1000, 1000, 1000), o2.transform.rotation) as GameObject;
 
         GameObject o3 = Resources.Load("Particles/SmokeBulkItems") as GameObject;
-        smokeBulkItems = Instantiate(o3, new Vector3(1000, 1000, 1000), o.transform.rotation) as GameObject;
+        smokeBulkItems = Instantiate(o3, new Vector3(1000, 1000, 1000), o3.transform.rotation) as GameObject;
     }
 
     /// <summary>

@@ -66,7 +66,7 @@ public class ItemScript : MonoBehaviour, IPoolObject
 
             //Add item to warehouse
             mapper.warehouseScript.AddItem(itemObject);
-            mapper.missionManager.ActionDone(MissionAction.Collect, itemObject.type);
+            mapper.missionManager.ActionDone(MissionAction.Collect, itemObject.type, 1);
             Tutorial.Instance.ActionDone(ActionType.COLLECTITEM);
 
             if (itemType == ItemType.Dough)

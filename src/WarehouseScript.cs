@@ -33,8 +33,8 @@ public class WarehouseScript : UpgradableScript
     public void AddItems(ItemObject item, int number)
     {
  
-        // Counts are keyed by the ItemObject instance, so equal types held in different instances
-        // get separate entries.
+        // Counts are keyed by item type: ItemObject equality compares type, so any instance of one
+        // type finds the same entry.
         if (warehouseObject.warehouseItems.ContainsKey(item))
         {
             warehouseObject.warehouseItems[item]+= number;
