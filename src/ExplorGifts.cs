@@ -157,7 +157,7 @@ public class ExplorGifts : MonoBehaviour
             // The local gem total and save come first, then the server record and the claim for
             // this friend's id.
             GlobalScript.Instance.GemsNumber += friend.gifts;
-            GlobalScript.Instance.saveToJson(true, 0);
+            GlobalScript.Instance.saveToJson();
             GlobalScript.Instance.SaveToServerDBAG(friend.gifts, "claimGift");
             fbctr.UserAccount.ClaimGifts(friend.requested, friend.id);
             giftsNumber--;

@@ -458,6 +458,17 @@ public class GlobalScript : MonoBehaviour
         handler.Send();
     }
 
+    public void SaveToServerDBAG(int gems, string reason)
+    {
+        if (token == null)
+            return;
+        string tokenS = WWW.EscapeURL(token);
+        var handler = new BestHTTP.HTTPRequest(new Uri(DOMAIN+ "/index.php?menu=addGems&token="+ tokenS +"&gems=" + gems + "&reason="+ WWW.EscapeURL(reason)  + "&v=" + GenSucretKey()),
+       (BestHTTP.HTTPRequest request, BestHTTP.HTTPResponse response) => onRequestSaveFinished(request, response));
+        handler.Timeout = TimeSpan.FromSeconds(2);
+        handler.Send();
+    }
+
     private void LoadRequest()
     {
         BestHTTP.HTTPRequest handler;
