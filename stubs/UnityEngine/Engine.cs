@@ -342,7 +342,8 @@ namespace UnityEngine
             }
         }
 
-        // ---- Instantiate: a deep copy with references into the copy pointed at the copies ----
+        // ---- Instantiate: a deep copy of the serialized fields (public or [SerializeField], of serializable
+        // types, as Unity serializes them) with references into the copy pointed at the copies ----
         internal static Object Instantiate(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
         {
             if (original is GameObject g) return Clone(g, parent, worldSpace, position, rotation);
@@ -406,9 +407,7 @@ namespace UnityEngine
             for (Type t = type; t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (var fi in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (fi.IsNotSerialized || fi.IsInitOnly) continue;
-                    bool stub = fi.DeclaringType.Assembly == typeof(Engine).Assembly;
-                    if (!stub && !fi.IsPublic && !fi.IsDefined(typeof(SerializeField), true)) continue;
+                    if (fi.IsDefined(typeof(NonSerializedAttribute), false) || fi.IsInitOnly || (!fi.IsPublic && !fi.IsDefined(typeof(SerializeField), true))) continue;
                     list.Add(fi);
                 }
             return fieldCache[type] = list.ToArray();
@@ -417,11 +416,11 @@ namespace UnityEngine
         {
             foreach (var fi in Fields(type))
             {
-                object v = CopyValue(fi.GetValue(src), map, fi.DeclaringType.Assembly == typeof(Engine).Assembly);
+                object v = CopyValue(fi.GetValue(src), map);
                 if (v != Skip) fi.SetValue(dst, v);
             }
         }
-        static object CopyValue(object v, Dictionary<Object, Object> map, bool stub)
+        static object CopyValue(object v, Dictionary<Object, Object> map)
         {
             if (v == null) return null;
             if (v is Object uo) return map.TryGetValue(uo, out var m) ? m : uo;
@@ -432,19 +431,20 @@ namespace UnityEngine
             {
                 var a = (Array)v;
                 var n = Array.CreateInstance(t.GetElementType(), a.Length);
-                for (int i = 0; i < a.Length; i++) { object e = CopyValue(a.GetValue(i), map, stub); if (e != Skip) n.SetValue(e, i); }
+                for (int i = 0; i < a.Length; i++) { object e = CopyValue(a.GetValue(i), map); if (e != Skip) n.SetValue(e, i); }
                 return n;
             }
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
             {
                 var n = (IList)Activator.CreateInstance(t);
-                foreach (var e in (IList)v) { object x = CopyValue(e, map, stub); if (x != Skip) n.Add(x); }
+                foreach (var e in (IList)v) { object x = CopyValue(e, map); if (x != Skip) n.Add(x); }
                 return n;
             }
             bool own = !t.Namespace?.StartsWith("System") ?? true;
-            if (own && (t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false) || stub))
+            if (own && (t.IsValueType || t.IsDefined(typeof(SerializableAttribute), false)))
             {
-                object n = t.IsValueType ? Activator.CreateInstance(t) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+                object n = t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                    ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
                 CopyFields(v, n, t, map);
                 return n;
             }

@@ -107,7 +107,7 @@ namespace UnityEngine
     public sealed class GameObject : Object
     {
         [NonSerialized] internal List<Component> components = new List<Component>();
-        [NonSerialized] internal bool asset, keep, woken;
+        [NonSerialized] internal bool asset, keep;
         [NonSerialized] Transform m_transform;
         [NonSerialized] bool m_active = true;
         public string tag = "Untagged";
