@@ -8,5 +8,10 @@ namespace Host
         public static void Connect(Transform canvas, GameObject fbbtn)
         {
         }
+
+        /// <summary>Called by MapScene once the levels are built (the mapLevels are under canvas).</summary>
+        public static void Map(Transform canvas)
+        {
+        }
     }
 }

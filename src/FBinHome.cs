@@ -73,7 +73,7 @@ public class FBinHome : MonoBehaviour
             return false;
         }
         
-            NoInternet.SetBool("shown", true);
+            NoInternet.SetBool("shown", false);
             fbLogin.SetBool("shown", false);
         return true;
     }

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class GiftableListExpanding : MonoBehaviour
 {
-    public GiftsFriendList giftablelist;
+    public RequestFriendList giftablelist;
 
     public void ExpendComplete()
     {
