@@ -42,6 +42,20 @@ public class AdsManager : MonoBehaviour
         rewardBasedVideo.OnAdLoaded += this.HandleRewardBasedVideoLoaded;
     }
 
+    /// <summary>
+    /// The video ad is one for the whole run, so a manager left behind with its scene stops
+    /// listening to it.
+    /// </summary>
+    void OnDestroy()
+    {
+        if (rewardBasedVideo != null)
+        {
+            rewardBasedVideo.OnAdRewarded -= this.AdMobRewarded;
+            rewardBasedVideo.OnAdFailedToLoad -= this.HandleRewardBasedVideoFailedToLoad;
+            rewardBasedVideo.OnAdLoaded -= this.HandleRewardBasedVideoLoaded;
+        }
+    }
+
     public void  InitCBS()
     {
 		

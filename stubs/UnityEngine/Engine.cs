@@ -1,5 +1,5 @@
 // Stand-in for the Unity player's frame loop (not a Unity API: the host and the tests drive it).
-// One thread runs everything: queued callbacks, Start, Update, coroutines, animators and tweens (Tick),
+// One thread runs everything: Start, queued callbacks (network answers), Update, coroutines, animators and tweens (Tick),
 // LateUpdate, end-of-frame coroutines, destruction and scene loading, in Unity's order. It also holds
 // the loaded objects, the scene builders that the host registers, Instantiate's deep copy and the
 // settings GAME_SERVER (where requests to the game's *.example hosts go) and GAME_DATA (the data folder).
@@ -96,12 +96,13 @@ namespace UnityEngine
             Task[] waiting;
             lock (tracked) { waiting = tracked.ToArray(); tracked.Clear(); }
             try { Task.WaitAll(waiting); } catch (AggregateException) { }
-            while (posted.TryDequeue(out Action a)) Guard(a);
 
             Time.Advance(dt);
             Input.BeginFrame();
             foreach (var mb in behaviours.ToArray())
                 if (!mb.started && mb.awoken && Live(mb) && mb.enabled && mb.gameObject.activeInHierarchy) { mb.started = true; Message(mb, "Start"); }
+            // Answers from the network and the plug-ins arrive as their dispatchers' Update does: after Start.
+            while (posted.TryDequeue(out Action a)) Guard(a);
             foreach (var mb in behaviours.ToArray())
                 if (mb.started && Live(mb) && mb.enabled && mb.gameObject.activeInHierarchy) { Look(mb); if (mb.updateCall != null) Guard(mb.updateCall); }
             RunCoroutines(false);

@@ -99,6 +99,11 @@ static class Statics
     static object Copy(object v)
     {
         if (v is Array a) return a.Clone();
+        // An object the game's static initializer made (e.g. fbctr.UserAccount) starts new, as in a new process.
+        if (v != null && !(v is UnityEngine.Object) && !(v is Delegate) && v.GetType().IsClass
+            && (v.GetType().Assembly == typeof(GlobalScript).Assembly || v.GetType().Assembly == typeof(Engine).Assembly)
+            && v.GetType().GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            return Activator.CreateInstance(v.GetType(), true);
         if ((v is IList || v is IDictionary) && v.GetType().GetConstructor(Type.EmptyTypes) != null)
         {
             var n = Activator.CreateInstance(v.GetType());
