@@ -26,8 +26,8 @@ namespace Host
             bar.type = UnityEngine.UI.Image.Type.Filled;
             var settings = Ui("SoundSettings", canvas);
             var soundAnim = Anim(settings, Clip("show"), Clip("hide"));
-            var muteSound = Image("MuteSound", settings.transform).gameObject;
-            var muteMusic = Image("MuteMusic", settings.transform).gameObject;
+            var muteSound = Image("MuteSound", settings.transform, "mute").gameObject;
+            var muteMusic = Image("MuteMusic", settings.transform, "mute").gameObject;
             var fbbtn = Ui("FacebookButton", canvas);
 
             var play = Button("Play", canvas, null, null);
@@ -39,6 +39,8 @@ namespace Host
             });
             play.onClick.AddPersistentListener(start, "StartGame");
             Button("Settings", canvas, start, "ToggleSoundSettings");
+            Button("Sound", settings.transform, start, "ToggleMuteSound");
+            Button("Music", settings.transform, start, "ToggleMuteMusic");
 
             var update = Ui("UpdatePopup", canvas);
             update.transform.localScale = Vector3.zero;

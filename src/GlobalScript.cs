@@ -210,6 +210,12 @@ public class GlobalScript : MonoBehaviour
                     LevelObject tmpLevelO = new LevelObject(int.Parse((levels.list[i].GetField("Stars").ToString())), int.Parse((levels.list[i].GetField("bestTime").ToString())));
                     levelsInfo.Add(int.Parse(levels.keys[i]), tmpLevelO);
                 }
+                else if (int.Parse((levels.list[i].GetField("bestTime").ToString())) < levelsInfo[int.Parse(levels.keys[i])].bestTime)
+                {
+                    // A level already here (the map's first one) takes the stored record when it is better.
+                    levelsInfo[int.Parse(levels.keys[i])].Stars = int.Parse((levels.list[i].GetField("Stars").ToString()));
+                    levelsInfo[int.Parse(levels.keys[i])].bestTime = int.Parse((levels.list[i].GetField("bestTime").ToString()));
+                }
             }
         }
 
@@ -445,7 +451,7 @@ public class GlobalScript : MonoBehaviour
 
     #region Request
 
-    private void SaveRequest(string userData)
+    public void SaveRequest(string userData)
     {
         if (token == null)
             return;
@@ -473,7 +479,7 @@ public class GlobalScript : MonoBehaviour
     {
         BestHTTP.HTTPRequest handler;
         string userNames = WWW.EscapeURL(userName);
-        string dataUser = WWW.EscapeURL(initJson ?? string.Empty);
+        string dataUser = WWW.EscapeURL(PlayerPrefs.GetString("Save"));
         switch (platform)
         {
             case DevicePlatform.Facebook:
@@ -596,6 +602,9 @@ public class GlobalScript : MonoBehaviour
     {
         reqTimeOut = false;
         yield return new WaitForSeconds(8);
+        // The server's answer, once loaded, is not loaded again over what the player did since.
+        if (reqTimeOut)
+            yield break;
         reqTimeOut = true;
         loadFromJson();
 

@@ -103,8 +103,8 @@ public class LevelManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Deletes the save file and the "Save" pref, then goes Home so no in-memory progress is
-    /// written back over the reset.
+    /// Deletes the save file, the "Save" pref and the server's copy (which the next start would
+    /// load), then goes Home so no in-memory progress is written back over the reset.
     /// </summary>
     public void resetLevelsJson()
     {
@@ -114,6 +114,7 @@ public class LevelManager : MonoBehaviour
 
         }
         PlayerPrefs.DeleteKey("Save");
+        GlobalScript.Instance.SaveRequest(string.Empty);
 
         Home();
     }
@@ -161,6 +162,8 @@ public class LevelManager : MonoBehaviour
     {
         Time.timeScale = 1;
         SoundManager.PlayMusic(WAVESANDBIRDS, false);
+        muteSound.SetActive(SoundManager.GetMuteSoundValue());
+        muteMusic.SetActive(SoundManager.GetMuteMusicValue());
         GenerateLevelsLeaders();
         GetLastPlayedLevel();
         // Started by name, so it can only be stopped by name with StopCoroutine("FocusAtLevel").
@@ -171,15 +174,28 @@ public class LevelManager : MonoBehaviour
         HTTPRequest req = new HTTPRequest(new System.Uri("https://www.game-api.example/explor?lvl=" + "0" + "&mobileUid=" + SystemInfo.deviceUniqueIdentifier));
         req.Send();
     }
+
+    /// <summary>
+    /// A next level that the game found short of its conditions opens here, at its upgrades.
+    /// </summary>
+    void Start()
+    {
+        if (GlobalScript.Instance.openLevelAuto != 0)
+        {
+            GoToLevel(GlobalScript.Instance.openLevelAuto);
+            GlobalScript.Instance.openLevelAuto = 0;
+        }
+    }
+
     private IEnumerator FocusAtLevel()
     {
         // Waits one frame so the layout has sized contentPanel before positions are read.
         yield return null;
-        // With more than five levels the map eases to the target; otherwise it is lerped back to x
-        // = 0.
+        // With more than five levels the map eases to the last played level; otherwise it is
+        // lerped back to x = 0.
         if (GlobalScript.Instance.levelsInfo.Count > 5 && lastPlayedLevelindex != 0)
         {
-            ScrollTo(target.transform);
+            ScrollTo(lastLevel.transform);
         }
         else
         {
@@ -341,5 +357,17 @@ public class LevelManager : MonoBehaviour
 
             soundAnim.Play("show");
         }
+    }
+
+    public void ToggleMuteSound()
+    {
+        soundState = SoundManager.ToggleMuteSound();
+        muteSound.SetActive(soundState);
+    }
+
+    public void ToggleMuteMusic()
+    {
+        musicState = SoundManager.ToggleMuteMusic();
+        muteMusic.SetActive(musicState);
     }
 }

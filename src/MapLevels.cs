@@ -207,10 +207,8 @@ public class mapLevel : MonoBehaviour {
                     friendsPreview.transform.localPosition = new Vector3(0, 26f, 0);
             }
             
-            // The newly revealed level's path is left undrawn here so it can be drawn later with
-            // the animation.
-            if(index != GlobalScript.Instance.newRevealedLevel)
-                DrawPath();
+            // The newly revealed level's path is drawn with the animation.
+            DrawPath(index == GlobalScript.Instance.newRevealedLevel);
 
         }
         else

@@ -13,17 +13,19 @@ public class SpecialLevelPreview : MonoBehaviour
     public TextMeshProUGUI description,costText,costTextBtn;
 
     int levelid;
+    int levelCost;
     bool enoughGems=false;
 
 	public void SetSettings(int level,int cost,string desc)
 	{
 		levelid=level;
+		levelCost=cost;
 		description.text=desc;
 		costText.text="Cost : "+cost;
 		costTextBtn.text="- "+cost;
         // Cost equal to the gem count is affordable; only a strictly higher cost greys out the
         // button.
-        if (cost > levelManager.GemsNumber)
+        if (cost > GlobalScript.Instance.GemsNumber)
         {
             enoughGems = false;
             btnGo.GetComponent<Image>().color = new Color(0.55f,0.55f,0.55f,0.55f);
@@ -46,6 +48,10 @@ public class SpecialLevelPreview : MonoBehaviour
 
 	public void tryLevel()
 	{
+		if (!enoughGems)
+			return;
+		GlobalScript.Instance.GemsNumber -= levelCost;
+		GlobalScript.Instance.saveToJson();
 		levelManager.GoToLevel(levelid);
 
 	}

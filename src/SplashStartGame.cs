@@ -31,6 +31,8 @@ public class SplashStartGame : MonoBehaviour
         bar.fillAmount = 0.25f;
         progressBar.SetActive(false);
         SoundManager.PlayMusic(EnvMusic, true);
+        muteSound.SetActive(SoundManager.GetMuteSoundValue());
+        muteMusic.SetActive(SoundManager.GetMuteMusicValue());
 
     }
     /// <summary>
@@ -75,6 +77,22 @@ public class SplashStartGame : MonoBehaviour
             soundAnim.Play("show");
         }
 
+    }
+
+    /// <summary>
+    /// The mute buttons of the drawer: SoundManager keeps the state for the next launch, the mute
+    /// image shows it.
+    /// </summary>
+    public void ToggleMuteSound()
+    {
+        soundState = SoundManager.ToggleMuteSound();
+        muteSound.SetActive(soundState);
+    }
+
+    public void ToggleMuteMusic()
+    {
+        musicState = SoundManager.ToggleMuteMusic();
+        muteMusic.SetActive(musicState);
     }
     
 }
