@@ -229,8 +229,9 @@ public class AnimalScript : MonoBehaviour
                     rotaionSens = 1;
                 }
 
-                // Snaps to the nearest 45 degree step, e.g. 100 becomes 90.
-                rotationAngle = SnapInt(rotationAngle);
+                // Snaps to the nearest 45 degree step, e.g. 100 becomes 90; 360 is kept as 0, the
+                // angle eulerAngles reads back, so the alignment checks above can pass again.
+                rotationAngle = SnapInt(rotationAngle) % 360;
                
                 newRotationTarget = false;
             }

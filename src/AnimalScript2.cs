@@ -116,6 +116,12 @@ public class AnimalScript2 : AnimalScript, IPoolObject, ISortable
                     closestGrassTransform.GetComponent<GrassPartScript>().tragetedByAnimal = true;
                     LockPos(closestGrassTransform.transform);
                 }
+                else
+                {
+                    // The part is claimed but LockPos refused it while the animal was out of the
+                    // field, so the lock is tried again here.
+                    LockPos(closestGrassTransform.transform);
+                }
             }
         }
 

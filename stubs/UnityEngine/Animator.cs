@@ -1,7 +1,8 @@
-// Stand-in for Unity's Animator: a current state per layer, parameters, Play, speed and enabled. The
-// clips that a scene gives it (Animator.Clip: state name, layer, length, loop, events by method name, an
-// optional parameter condition that enters the state, an optional state that follows it) run as time
-// passes and fire their events through SendMessage, as Unity's animation events do. Nothing is drawn.
+// Stand-in for Unity's Animator: a current state per layer, parameters, Play, speed, update mode and
+// enabled. The clips that a scene gives it (Animator.Clip: state name, layer, length, loop, events by
+// method name, an optional parameter condition that enters the state, an optional state that follows
+// it) run as time passes and fire their events through SendMessage, as Unity's animation events do.
+// Nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -9,6 +10,8 @@ using System.Linq;
 
 namespace UnityEngine
 {
+    public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+
     public class Animator : Behaviour
     {
         [Serializable]
@@ -37,6 +40,7 @@ namespace UnityEngine
         internal static List<Animator> all = new List<Animator>();
 
         public float speed = 1;
+        public AnimatorUpdateMode updateMode;
         public List<Clip> clips = new List<Clip>();
         [NonSerialized] Dictionary<int, string> states = new Dictionary<int, string>();
         [NonSerialized] Dictionary<int, float> times = new Dictionary<int, float>();
@@ -111,7 +115,7 @@ namespace UnityEngine
             {
                 Clip clip = ClipOf(layer, states[layer]);
                 if (clip == null) continue;
-                float from = times[layer], to = from + Time.deltaTime * speed;
+                float from = times[layer], to = from + (updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * speed;
                 times[layer] = to;
                 Fire(clip, from, Math.Min(to, clip.length));
                 if (to < clip.length || states[layer] != clip.state) continue;

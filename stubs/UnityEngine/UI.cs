@@ -188,8 +188,10 @@ namespace UnityEngine.UI
         [Serializable] public class OptionData { public string text; public OptionData(string text) { this.text = text; } }
         public List<OptionData> options = new List<OptionData>();
         public DropdownEvent onValueChanged = new DropdownEvent();
+        public Text captionText;
         [SerializeField] int m_Value;
-        public int value { get => m_Value; set { if (m_Value == value) return; m_Value = value; onValueChanged.Invoke(value); } }
+        public int value { get => m_Value; set { if (m_Value == value) return; m_Value = value; RefreshShownValue(); onValueChanged.Invoke(value); } }
+        public void RefreshShownValue() { if (captionText != null && m_Value >= 0 && m_Value < options.Count) captionText.text = options[m_Value].text; }
     }
 
     public class ScrollRect : UIBehaviour
