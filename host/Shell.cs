@@ -54,9 +54,10 @@ namespace Host
                 case "type":
                     {
                         string[] p = arg.Split(new[] { ' ' }, 2);
-                        var input = Find(p[0]).GetComponent<InputField>() ?? throw new Exception(p[0] + " has no InputField");
-                        input.text = p.Length > 1 ? p[1] : "";
-                        input.onEndEdit.Invoke(input.text);
+                        GameObject field = Find(p[0]);
+                        var input = field.GetComponent<InputField>();
+                        if (input != null) { input.text = p.Length > 1 ? p[1] : ""; input.onEndEdit.Invoke(input.text); }
+                        else (field.GetComponent<TMP_Text>() ?? throw new Exception(p[0] + " has no input field")).text = p.Length > 1 ? p[1] : "";
                         Engine.Run(0.2f, Frame);
                         return "typed " + p[0];
                     }

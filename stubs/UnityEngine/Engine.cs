@@ -72,11 +72,12 @@ namespace UnityEngine
         public static void Post(Action a) => posted.Enqueue(a);
         public static void Track(Task t) { lock (tracked) tracked.Add(t); }
 
+        /// <summary>Where a request goes: the game's *.example hosts to GAME_SERVER; nothing else is contacted.</summary>
         public static Uri ResolveUrl(Uri u)
         {
-            if (!u.Host.EndsWith(".example")) return u;
-            if (string.IsNullOrEmpty(ServerUrl)) return u;
-            var b = new Uri(ServerUrl);
+            var b = string.IsNullOrEmpty(ServerUrl) ? null : new Uri(ServerUrl);
+            if (b == null || !u.Host.EndsWith(".example"))
+                return b != null && u.Authority == b.Authority ? u : throw new InvalidOperationException("not contacted: " + u.Host);
             return new UriBuilder(b.Scheme, b.Host, b.Port, u.AbsolutePath) { Query = u.Query.TrimStart('?') }.Uri;
         }
 

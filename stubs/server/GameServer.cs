@@ -139,7 +139,10 @@ public partial class GameServer
                     else
                         status = 404;
                     if (storeFile != null)
-                        File.WriteAllText(storeFile, JsonConvert.SerializeObject(this, Formatting.Indented));
+                    {
+                        File.WriteAllText(storeFile + ".tmp", JsonConvert.SerializeObject(this, Formatting.Indented));
+                        File.Move(storeFile + ".tmp", storeFile, true);
+                    }
                 }
                 byte[] head = Encoding.ASCII.GetBytes("HTTP/1.1 " + status + " " + (status == 200 ? "OK" : status == 403 ? "Forbidden" : status == 404 ? "Not Found" : "Internal Server Error")
                     + "\r\nContent-Type: " + type + "\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");

@@ -17,11 +17,14 @@ public sealed class Session : IDisposable
 {
     public readonly GameServer Server;
     public readonly string Dir;
-    readonly string home = Directory.GetCurrentDirectory();
+    static string home;
+    readonly bool owner;
 
     public Session(bool server = true, GameServer shared = null, string dir = null)
     {
         Statics.Restore();
+        home = home ?? Directory.GetCurrentDirectory();
+        owner = dir == null;
         Dir = dir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         if (dir == null) Copy(Path.Combine(AppContext.BaseDirectory, "Assets"), Path.Combine(Dir, "Assets"));
         Directory.CreateDirectory(Path.Combine(Dir, "data"));
@@ -54,7 +57,7 @@ public sealed class Session : IDisposable
     public void Dispose()
     {
         Directory.SetCurrentDirectory(home);
-        try { Directory.Delete(Dir, true); } catch (IOException) { }
+        if (owner) try { Directory.Delete(Dir, true); } catch (IOException) { }
     }
 
     static void Copy(string from, string to)
