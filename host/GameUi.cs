@@ -168,6 +168,7 @@ namespace Host
             var next = Button("NextLevel", buttons.transform, null, null);
             next.gameObject.SetActive(false);
             var resultsAnim = Anim(p, Clip("show", 1f).On(1f, "AddGems"), Clip("hide", 0.5f));
+            resultsAnim.updateMode = AnimatorUpdateMode.UnscaledTime; // shown while the game is paused
             resultsAnim.Play("hide");
             panelResults = Add<PanelResultsScript>(p, new
             {
@@ -305,6 +306,7 @@ namespace Host
                 d.options = ids.Select(x => new Dropdown.OptionData(x)).ToList();
                 id = Add<Text>(Ui("mis_id_" + n, d.transform));
                 id.text = "-1";
+                d.captionText = id;
                 return d;
             }
             InputField[] Fields(string name, int count) { var g = Ui(name, e.transform).transform; return Enumerable.Range(0, count).Select(i => Field(i.ToString(), g)).ToArray(); }

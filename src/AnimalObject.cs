@@ -14,7 +14,8 @@ public class AnimalObject : ItemObject
     public float eatSpeed;
 
     /// <summary>
-    /// Static, so once set it applies to every animal built afterwards, not only this level.
+    /// Static, so once set it applies to every animal built afterwards; GameManager.Reset clears it
+    /// when the level is left.
     /// </summary>
     public static bool specialLevel2 = false;
     static Dictionary<AnimalType ,ItemType> specialProducts = new Dictionary<AnimalType, ItemType>();
@@ -80,13 +81,13 @@ public class AnimalObject : ItemObject
         Debug.Log("randomProducts");        
         // The int overload excludes the upper bound, so rand is 0 or 1, an even split.
         int rand = UnityEngine.Random.Range(0, 2);
+        // The swap of an earlier run of the level is dropped first.
+        specialProducts.Clear();
         // pigs -> milk
         // chicken -> meat
         // cow -> egg
         if(rand == 0)
         {
-            // Dictionary.Add throws on a duplicate key, so a second call without clearing the map
-            // fails here.
             specialProducts.Add(AnimalType.Pig, ItemType.Milk);
             specialProducts.Add(AnimalType.Chicken, ItemType.Meat);
             specialProducts.Add(AnimalType.Cow, ItemType.Egg);

@@ -272,12 +272,14 @@ public class GameManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Event handlers and pooled objects are cleared before a scene reload so nothing from the old
-	/// level survives into the next.
+	/// Event handlers, pooled objects and the special rules kept in statics are cleared before a
+	/// scene reload so nothing from the old level survives into the next.
 	/// </summary>
 	public void Reset() {
 		EventManager.Reset();
 		ObjectPool.Instance.Reset();
+		AnimalObject.specialLevel2 = false;
+		AddAnimalsPanel.isSpecialLevel = false;
 	}
 
 	public void RestartLevel() {

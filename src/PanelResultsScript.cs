@@ -41,6 +41,7 @@ public class PanelResultsScript : MonoBehaviour
         mapper.gameManager.Pause();
         timeText.text = GetTimeTextFromSeconds(mapper.timePanelScript.CurrentTime);
         GemsText.text = rewardsEarned.ToString();
+        GetComponent<PanelResultsAddGems>().SetReward(rewardsEarned);
 
         // Special levels pay out in elixirs instead of gems, matching the elixir icon the goals
         // panel shows for them.
