@@ -60,10 +60,9 @@ namespace Host
             var warehouse = Warehouse(new Vector3(7, 0.5f, 0));
             var transporter = Boat(new Vector3(7, -3, 0));
             var shop = Shop(new Vector3(-7, -3, 0));
-            // Where parachuted goods start: CollectableItemsManager picks a height from the zone's world y up by
-            // its rect's height, then transforms that point by the zone once more, so a zone at y 2.4 drops from 4.8-5.2.
+            // Where parachuted goods start: a height inside the zone (4.8-5.2), above the field, at any x over it.
             var shopItemInitPos = Ui("ShopDropZone");
-            shopItemInitPos.transform.position = new Vector3(0, 2.4f, 0);
+            shopItemInitPos.transform.position = new Vector3(0, 4.8f, 0);
             ((RectTransform)shopItemInitPos.transform).sizeDelta = new Vector2(8, 0.4f);
 
             var managers = Obj("Managers");

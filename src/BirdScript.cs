@@ -397,5 +397,6 @@ public class BirdScript : ItemScript
         collectableByDog = false;
 
 		isCollected = false;
+        goingToPost = false;
     }
 }

@@ -85,10 +85,10 @@ public class CollectableItemsManager : MonoBehaviour
         float left = topLeft.position.x;
         float right = bottomRight.position.x;
 
-        float min = shopInitPosition.position.y;
+        float min = 0;
         // The y range spans the height of shopInitPosition's rect; x is then chosen separately
         // across the field bounds.
-        float max = shopInitPosition.position.y + shopInitPosition.rect.size.y;
+        float max = shopInitPosition.rect.size.y;
 
         Vector2 pos = new Vector2(0, UnityEngine.Random.Range(min, max));
         pos = shopInitPosition.TransformPoint(pos);
