@@ -86,7 +86,7 @@ namespace Host
             for (int i = 0; i < 4; i++)
             {
                 var row = Ui("Mission" + i, list.transform);
-                Add<MissionListElementScript>(row, new { mapper, imageMission = Image("Icon", row.transform), progressText = Label("Progress", row.transform), check = Image("Check", row.transform, "check").gameObject });
+                Add<MissionListElementScript>(row, new { mapper, imageMission = Image("Icon", row.transform), goalText = Label("Progress", row.transform), check = Image("Check", row.transform, "check").gameObject });
             }
             var removed = Number("Removed", time.transform);
             removed.gameObject.SetActive(false);
