@@ -51,7 +51,7 @@ namespace Host
             // The profile panel: its tabs slide in a strip, the world leaderboard, friends to ask, friends to send to.
             var profilePanel = Ui("Profile", canvas);
             var profile = Add<UserProfile>(profilePanel, new { panelAnim = Controller(profilePanel, false, Clip("show"), Clip("hide")), click = SFX.NORMALCLICK, closeSound = SFX.CLOSECLICK });
-            Button("Profile", canvas, profile, "OpenProfilePanel");
+            Button("ProfileButton", canvas, profile, "OpenProfilePanel");
             Button("Close", profilePanel.transform, profile, "CloseProfilePanel");
             var body = Views(profile, profilePanel.transform, out var loginButton);
             var strip = Ui("Tabs", body);

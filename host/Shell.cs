@@ -81,14 +81,20 @@ namespace Host
         /// <summary>An object by path from a root ("Canvas/Panel/Play"), or by a path that starts at any object's name.</summary>
         public static GameObject Find(string path)
         {
-            string[] parts = path.Trim('/').Split(new[] { '/' }, 2);
+            string[] parts = path.Trim('/').Split('/');
             var all = Engine.Roots().Concat(AllObjects().Where(g => g.transform.parent != null));
-            foreach (var g in all.Where(g => g.name == parts[0]))
-            {
-                Transform t = parts.Length > 1 ? g.transform.Find(parts[1]) : g.transform;
-                if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-            }
-            throw new Exception("no active object at " + path);
+            return all.Where(g => g.name == parts[0]).Select(g => Descend(g.transform, parts, 1)).FirstOrDefault(g => g != null)
+                ?? throw new Exception("no active object at " + path);
+        }
+
+        /// <summary>The first active object down the rest of the path, trying every child of each name.</summary>
+        static GameObject Descend(Transform t, string[] parts, int i)
+        {
+            if (!t.gameObject.activeInHierarchy) return null;
+            if (i == parts.Length) return t.gameObject;
+            foreach (Transform c in t)
+                if (c.name == parts[i] && Descend(c, parts, i + 1) is GameObject g) return g;
+            return null;
         }
 
         static IEnumerable<GameObject> AllObjects() => Engine.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject);

@@ -78,7 +78,7 @@ public class FacebookTests : IDisposable
     {
         using var s = Fresh();
         AliceOnMap(s);
-        s.Do("click Profile");
+        s.Do("click ProfileButton");
         s.Do("click Profile/Body/WorldTab");
         Assert.Equal("Bob Example", s.Find<TMPro.TextMeshProUGUI>("World/First/Name").text);
         Assert.Equal("Alice Example", s.Find<TMPro.TextMeshProUGUI>("World/Second/Name").text);
@@ -91,7 +91,7 @@ public class FacebookTests : IDisposable
     {
         using var s = Fresh();
         AliceOnMap(s);
-        s.Do("click Profile");
+        s.Do("click ProfileButton");
         s.Do("click Profile/Body/SendTab");
         s.Do("click Send/SelectAll");
         s.Do("click Send/SendGifts");
@@ -176,7 +176,7 @@ public class FacebookTests : IDisposable
         {
             Login(a);
             a.Do("click Canvas/Play");
-            a.Do("click Profile");
+            a.Do("click ProfileButton");
             a.Do("click Profile/Body/SendTab");
             a.Do("click Send/SendGifts");
             a.Do("click Send/AskGifts");

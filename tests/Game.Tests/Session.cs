@@ -23,6 +23,7 @@ public sealed class Session : IDisposable
     public Session(bool server = true, GameServer shared = null, string dir = null)
     {
         Statics.Restore();
+        UnityEngine.Random.InitState(7);
         home = home ?? Directory.GetCurrentDirectory();
         owner = dir == null;
         Dir = dir ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
