@@ -25,7 +25,7 @@ namespace Host
             var bar = Image("ProgressBar", canvas);
             bar.type = UnityEngine.UI.Image.Type.Filled;
             var settings = Ui("SoundSettings", canvas);
-            var soundAnim = Anim(settings, Clip("show"), Clip("hide"));
+            var soundAnim = Hidden(Anim(settings, Clip("show"), Clip("hide")));
             var muteSound = Image("MuteSound", settings.transform, "mute").gameObject;
             var muteMusic = Image("MuteMusic", settings.transform, "mute").gameObject;
             var fbbtn = Ui("FacebookButton", canvas);

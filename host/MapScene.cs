@@ -60,7 +60,7 @@ namespace Host
             var panel = Ui("Panel", preview.transform);
             var levelPreview = Add<LevelPreview>(preview, new
             {
-                raycastBlocker = blocker, panelAnim = Anim(panel, Clip("show"), Clip("hide")), Panel = panel,
+                raycastBlocker = blocker, panelAnim = Hidden(Anim(panel, Clip("show"), Clip("hide"))), Panel = panel,
                 gloalTitle = Label("GoalTitle", panel.transform), goalTime = Label("GoalTime", panel.transform),
                 PlayerTime = Label("PlayerTime", panel.transform), levelIndex = Label("Level", panel.transform),
                 gold = new Color(1, 0.84f, 0), silver = new Color(0.75f, 0.75f, 0.75f), bronze = new Color(0.8f, 0.5f, 0.2f),
@@ -83,13 +83,13 @@ namespace Host
             var gemsPanel = Ui("GemsPanel", canvas);
             var adsManager = Add<AdsManager>(gemsPanel);
             var noAds = Ui("NoAds", gemsPanel.transform);
-            var noAdsAnim = Anim(noAds, Clip("show"), Clip("hide"));
+            var noAdsAnim = Hidden(Anim(noAds, Clip("show"), Clip("hide")));
             Button("Close", noAds.transform, noAdsAnim, "Play", "hide");
             var added = Ui("AddedGems", gemsPanel.transform);
             var moreGems = Add<MoreGems>(gemsPanel, new
             {
                 noAdsPanel = noAdsAnim, adsManager, add = Ui("Add", gemsPanel.transform), particleSys = Ui("Highlight", gemsPanel.transform),
-                gemsAnim = Anim(gemsText.gameObject, Clip("highlight")), addedGemsAnim = Anim(added, Clip("show", 1f).On(1f, "AnimFin")),
+                gemsAnim = Anim(gemsText.gameObject, Clip("highlight")), addedGemsAnim = Hidden(Anim(added, Clip("show", 1f, next: "hide").On(1f, "AnimFin"), Clip("hide"))),
                 amountText = Label("Amount", added.transform)
             });
             Add<GemsAddAnim>(added, new { more = moreGems });
@@ -97,7 +97,7 @@ namespace Host
             Button("GetGems", canvas, moreGems, "ShowPanelChoices");
             var choice = Ui("GemsChoice", gemsPanel.transform);
             Add<Image>(choice).enabled = false;
-            var choices = Add<MoreGemsPanelChoice>(choice, new { moreGems, or = Label("Or", choice.transform, "or"), panelAnim = Anim(choice, Clip("show"), Clip("hide")) });
+            var choices = Add<MoreGemsPanelChoice>(choice, new { moreGems, or = Label("Or", choice.transform, "or"), panelAnim = Hidden(Anim(choice, Clip("show"), Clip("hide"))) });
             Set(choices, new { video = Button("Video", choice.transform, choices, "Video"), share = Button("Share", choice.transform, choices, "Share") });
             Button("Close", choice.transform, choices, "Hide");
             Set(moreGems, new { panelChoices = choices });
@@ -134,7 +134,7 @@ namespace Host
                 upgradePanel, scrollRect, contentPanel = content, starsNumberText = starsText, gemsNumberText = gemsText,
                 levelPreview, specialLevelPreview = specialPreview, clouds = Add<ParticleSystem>(Obj("Clouds")),
                 muteSound = Image("MuteSound", settings.transform, "mute").gameObject, muteMusic = Image("MuteMusic", settings.transform, "mute").gameObject,
-                soundAnim = Anim(settings, Clip("show"), Clip("hide")), clicknormal = SFX.NORMALCLICK, clicknormal2 = SFX.NORMALCLICK,
+                soundAnim = Hidden(Anim(settings, Clip("show"), Clip("hide"))), clicknormal = SFX.NORMALCLICK, clicknormal2 = SFX.NORMALCLICK,
                 WAVESANDBIRDS = MFX.WAVESANDBIRDS, envMusic = MFX.MAPENV, envMusicGame = MFX.INGAMEENV, sceneLoader
             });
             Button("Sound", settings.transform, manager, "ToggleMuteSound");
@@ -201,7 +201,7 @@ namespace Host
             var desc = Ui("Description", panel.transform);
             var cm = Add<ConditionsManager>(panel, new
             {
-                panelAnim = Anim(panel, Clip("show"), Clip("hide")), UpgradeConfirmPanel = Anim(confirm, Clip("show"), Clip("hide")),
+                panelAnim = Hidden(Anim(panel, Clip("show"), Clip("hide"))), UpgradeConfirmPanel = Hidden(Anim(confirm, Clip("show"), Clip("hide"))),
                 raycastBlocker = blocker, btnContinueText = Label("Text", continueButton.transform), btnContinue = continueButton,
                 disabledBtnColor = Color.gray, body, discImage = Image("Image", desc.transform),
                 openSound = SFX.POPUP, closeSound = SFX.CLOSECLICK, shadow = Image("Shadow", confirm.transform), image = Image("Image", confirm.transform),
@@ -217,7 +217,7 @@ namespace Host
             Transform m = area["Machine"].transform, w = area["Warehouse"].transform, ww = area["Waterwell"].transform, b = area["Boat"].transform;
             var description = Add<UpgradingDescription>(desc, new
             {
-                animPanel = Anim(desc, Clip("show"), Clip("hide")), animBody = Anim(body, Clip("show"), Clip("hide")),
+                animPanel = Hidden(Anim(desc, Clip("show"), Clip("hide"))), animBody = Anim(body, Clip("show"), Clip("hide")),
                 headerTxt = Label("Header", desc.transform), levelTxt = Label("Level", desc.transform), gemsUnlockTxt = Label("Gems", desc.transform),
                 abilityTxt = Label("Ability", desc.transform), buildingContour = Image("Contour", desc.transform), buildingImage = Image("Building", desc.transform),
                 machineArea = area["Machine"], inputsImages = Enumerable.Range(0, 4).Select(i => Image("Input" + i, m)).ToArray(),

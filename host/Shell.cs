@@ -106,6 +106,7 @@ namespace Host
             var toggle = go.GetComponent<Toggle>();
             var onClick = go.GetComponent<OnClick>();
             string answer = "clicked " + path;
+            if (go.transform.lossyScale.x == 0 || go.transform.lossyScale.y == 0) return path + " is not on screen (scale 0)";
             if (button != null && !button.IsInteractable()) return path + " is not interactable";
             if (toggle != null && !toggle.IsInteractable()) return path + " is not interactable";
             if (button != null) button.OnPointerClick(new PointerEventData(null));

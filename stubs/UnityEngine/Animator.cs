@@ -1,8 +1,8 @@
 // Stand-in for Unity's Animator: a current state per layer, parameters, Play, speed, update mode and
 // enabled. The clips that a scene gives it (Animator.Clip: state name, layer, length, loop, events by
 // method name, an optional parameter condition that enters the state, an optional state that follows
-// it) run as time passes and fire their events through SendMessage, as Unity's animation events do.
-// Nothing is drawn.
+// it, an optional scale it animates) run as time passes and fire their events through SendMessage, as
+// Unity's animation events do. Nothing is drawn.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,6 +33,9 @@ namespace UnityEngine
             /// <summary>"name" for a trigger or a true bool, "name=value" for a float, int or bool parameter.</summary>
             public string condition;
             public string next;
+            /// <summary>A clip that animates its object's scale: the end value, taken as the state is entered.</summary>
+            public bool setsScale;
+            public Vector3 scale;
 
             public Clip On(float time, string function, string parameter = null) { events.Add(new Event { time = time, function = function, parameter = parameter }); return this; }
         }
@@ -74,6 +77,7 @@ namespace UnityEngine
             states[layer] = state;
             Clip clip = ClipOf(layer, state);
             times[layer] = normalizedTime * (clip?.length ?? 0);
+            if (clip != null && clip.setsScale) transform.localScale = clip.scale;
             if (clip != null && normalizedTime == 0) Fire(clip, -1, 0);
         }
 

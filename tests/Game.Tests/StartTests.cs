@@ -29,6 +29,7 @@ public class StartTests
         again.Do("click Canvas/Play");
         Assert.Null(again.Find<AudioSource>("SoundManager").lastOneShot);
         Assert.True(again.Find("SoundSettings/MuteSound").activeSelf);
+        again.Do("click Canvas/Settings");
         again.Do("click SoundSettings/Music");
         Assert.False(again.Find<AudioSource>("SoundManager/WAVESANDBIRDS").mute);
     }

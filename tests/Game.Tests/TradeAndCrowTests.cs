@@ -52,7 +52,7 @@ public class TradeAndCrowTests
         s.Do("click PanelShop/List/Row0/x10");
         s.Do("click PanelShop/List/Row0/x5");
         Assert.Equal(("600", "x10", "x5"), (Text(s, "PanelShop/Total"), Text(s, "PanelShop/Slots/Slot0/Count"), Text(s, "PanelShop/Slots/Slot1/Count")));
-        Assert.Contains("not interactable", s.Do("click PanelShop/List/Row0/x10"));
+        Assert.Contains("not on screen", s.Do("click PanelShop/List/Row0/x10"));
         s.Do("click PanelShop/Buy");
         int left = Seconds(s);
         Assert.Equal((200, "hide"), (Gold(s), s.Find<Animator>("Canvas/PanelShop").State()));
