@@ -22,7 +22,7 @@ namespace Host
             var panel = Ui("FacebookPanel", canvas);
             var noInternet = Label("NoInternet", panel.transform, "No internet connection").gameObject;
             var login = Ui("Login", panel.transform);
-            var home = Add<FBinHome>(fbbtn, new { userPicture = picture, panelAnim = Anim(panel, Clip("enabled", condition: "Enable"), Clip("disabled", condition: "Disable")), NoInternet = Shown(noInternet), fbLogin = Shown(login) });
+            var home = Add<FBinHome>(fbbtn, new { userPicture = picture, panelAnim = Hidden(Anim(panel, Clip("show", condition: "Enable"), Clip("hide", condition: "Disable"))), NoInternet = Shown(noInternet), fbLogin = Shown(login) });
             Add<Image>(fbbtn);
             Add<Button>(fbbtn).onClick.AddPersistentListener(home, "OpenPanel");
 
@@ -103,8 +103,8 @@ namespace Host
             var sendList = Add<GiftsFriendList>(send, new
             {
                 fbFriendCheckBox = checkRow, clickSound = SFX.NORMALCLICK,
-                giftSentAnim = Anim(Label("GiftSent", send.transform, "Gifts sent!").gameObject, Clip("show"), Clip("hide")),
-                reqSentAnim = Anim(Label("RequestSent", send.transform, "Asked!").gameObject, Clip("show"), Clip("hide"))
+                giftSentAnim = Hidden(Anim(Label("GiftSent", send.transform, "Gifts sent!").gameObject, Clip("show"), Clip("hide"))),
+                reqSentAnim = Hidden(Anim(Label("RequestSent", send.transform, "Asked!").gameObject, Clip("show"), Clip("hide")))
             });
             sendList.selectAll = SelectAll(send.transform, sendList);
             Button("SendGifts", send.transform, sendList, "SendGifts");
@@ -272,6 +272,6 @@ namespace Host
         }
 
         /// <summary>An animator driven by the bool "shown".</summary>
-        static Animator Shown(GameObject go) => Anim(go, Clip("shown", condition: "shown"), Clip("hidden", condition: "shown=false"));
+        static Animator Shown(GameObject go) => Anim(go, Clip("show", condition: "shown"), Clip("hide", condition: "shown=false"));
     }
 }
