@@ -286,6 +286,8 @@ namespace Host
                 mapper, panelAnim = pauseAnim, soundButton = Button("Sound", p.transform, null, null), musicButton = Button("Music", p.transform, null, null),
                 hiddenPos = Ui("Hidden", canvas).transform, currentLevel = Label("Level", p.transform), clickNormal = SFX.NORMALCLICK, clickClose = SFX.CLOSECLICK
             });
+            script.soundButton.onClick.AddPersistentListener(script, "ToggleMuteSound");
+            script.musicButton.onClick.AddPersistentListener(script, "ToggleMuteMusic");
             Button("Continue", p.transform, script, "Cancel");
             map = Button("Map", p.transform, null, null);
             restart = Button("Restart", p.transform, null, null);

@@ -55,9 +55,12 @@ namespace Host
                     {
                         string[] p = arg.Split(new[] { ' ' }, 2);
                         GameObject field = Find(p[0]);
+                        string text = p.Length > 1 ? p[1] : "";
                         var input = field.GetComponent<InputField>();
-                        if (input != null) { input.text = p.Length > 1 ? p[1] : ""; input.onEndEdit.Invoke(input.text); }
-                        else (field.GetComponent<TMP_Text>() ?? throw new Exception(p[0] + " has no input field")).text = p.Length > 1 ? p[1] : "";
+                        var drop = field.GetComponent<Dropdown>();
+                        if (input != null) { input.text = text; input.onEndEdit.Invoke(input.text); }
+                        else if (drop != null) drop.value = drop.options.FindIndex(o => o.text == text) is int n && n >= 0 ? n : throw new Exception(p[0] + " has no option " + text);
+                        else (field.GetComponent<TMP_Text>() ?? throw new Exception(p[0] + " has no input field")).text = text;
                         Engine.Run(0.2f, Frame);
                         return "typed " + p[0];
                     }
@@ -83,7 +86,7 @@ namespace Host
         {
             string[] parts = path.Trim('/').Split('/');
             var all = Engine.Roots().Concat(AllObjects().Where(g => g.transform.parent != null));
-            return all.Where(g => g.name == parts[0]).Select(g => Descend(g.transform, parts, 1)).FirstOrDefault(g => g != null)
+            return Named(all, parts[0]).Select(g => Descend(g.transform, parts, 1)).FirstOrDefault(g => g != null)
                 ?? throw new Exception("no active object at " + path);
         }
 
@@ -92,9 +95,17 @@ namespace Host
         {
             if (!t.gameObject.activeInHierarchy) return null;
             if (i == parts.Length) return t.gameObject;
-            foreach (Transform c in t)
-                if (c.name == parts[i] && Descend(c, parts, i + 1) is GameObject g) return g;
+            foreach (GameObject c in Named(t.Cast<Transform>().Select(c => c.gameObject), parts[i]))
+                if (Descend(c.transform, parts, i + 1) is GameObject g) return g;
             return null;
+        }
+
+        /// <summary>The objects a path step names: "name", or "name[n]" for the n-th active one of that name.</summary>
+        static IEnumerable<GameObject> Named(IEnumerable<GameObject> objects, string step)
+        {
+            int b = step.LastIndexOf('[');
+            if (b <= 0 || !step.EndsWith("]") || !int.TryParse(step.Substring(b + 1, step.Length - b - 2), out int n)) return objects.Where(g => g.name == step);
+            return objects.Where(g => g.name == step.Substring(0, b) && g.activeInHierarchy).Skip(n - 1).Take(1);
         }
 
         static IEnumerable<GameObject> AllObjects() => Engine.Roots().SelectMany(r => r.GetComponentsInChildren<Transform>(true)).Select(t => t.gameObject);
@@ -173,7 +184,7 @@ namespace Host
                     case Text x when x.text != "": d.Add("\"" + x.text + "\""); break;
                     case IntToImage x: d.Add("= " + x.Number); break;
                     case Image x when x.type == Image.Type.Filled || x.fillAmount < 1: d.Add("fill " + x.fillAmount.ToString("0.00", CultureInfo.InvariantCulture)); break;
-                    case Button x: d.Add(x.interactable ? "button" : "button (not interactable)"); break;
+                    case Button x: d.Add(x.IsInteractable() ? "button" : "button (not interactable)"); break;
                     case Toggle x: d.Add(x.isOn ? "[x]" : "[ ]"); break;
                     case InputField x: d.Add("input \"" + x.text + "\""); break;
                     case Dropdown x: d.Add("dropdown " + x.value); break;

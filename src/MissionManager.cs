@@ -25,14 +25,15 @@ public class MissionManager : MonoBehaviour {
 		for(int i = 0; i < missions.Count; i++) {
 			MissionObject missionObject = missions[i];
 			if(missionAction == missionObject.missionAction && type == missionObject.type) {
-				// Progress stops once a mission is valid, but completion is still checked and the
-				// UI updated.
-				if(!missionObject.valid) {
+				// Progress stops once a mission is valid, so only the action that completes the
+				// level shows the results; the UI is still updated.
+				bool counted = !missionObject.valid;
+				if(counted) {
 					missionObject.Progress += quantity;
 				}
 				bool levelCompleted = IsLevelCompleted();
 				mapper.timePanelScript.UpdateMissionUI(i, levelCompleted);
-				if (levelCompleted) {
+				if (levelCompleted && counted) {
 					DisplayResults();
 				}
 				break;

@@ -31,4 +31,17 @@ public class PanelPauseScript : MonoBehaviour
         mapper.gameManager.Resume();
         Fade.FadeOut();
     }
+
+    /// <summary>
+    /// The mute buttons of the pause panel: SoundManager keeps the state for the next launch.
+    /// </summary>
+    public void ToggleMuteSound()
+    {
+        soundState = SoundManager.ToggleMuteSound();
+    }
+
+    public void ToggleMuteMusic()
+    {
+        musicState = SoundManager.ToggleMuteMusic();
+    }
 }

@@ -143,8 +143,7 @@ public class PanelResultsScript : MonoBehaviour
         base.transform.localPosition = Vector3.zero;
         panelAnim.Play("show");
 
-        // Results are computed and rewards granted after the panel is shown. Calling ShowUi twice
-        // would grant the rewards twice.
+        // Results are computed and rewards granted after the panel is shown, once per level.
         EndOfLevel();
 
         StartCoroutine("ShowStars");

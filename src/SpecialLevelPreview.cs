@@ -50,9 +50,11 @@ public class SpecialLevelPreview : MonoBehaviour
 	{
 		if (!enoughGems)
 			return;
+		levelManager.GoToLevel(levelid);
+		if (!GlobalScript.Instance.CheckLevelConditions())
+			return;
 		GlobalScript.Instance.GemsNumber -= levelCost;
 		GlobalScript.Instance.saveToJson();
-		levelManager.GoToLevel(levelid);
 
 	}
 

@@ -29,7 +29,7 @@ public class FacebookTests : IDisposable
     }
 
     /// <summary>Alice with Bob's progress already on the server (both at map level 2), on the map.</summary>
-    static void AliceOnMap(Session s, bool bobPlays = true)
+    static void AliceOnMap(Session s, bool bobPlays = true, string user = "example-user.json")
     {
         if (bobPlays)
         {
@@ -37,7 +37,7 @@ public class FacebookTests : IDisposable
             s.Server.Players["facebook:bob"] = new GameServer.Player { Key = "facebook:bob", Token = "b", UserData = Save.Replace("30", "50") };
         }
         PlayerPrefs.SetString("Save", Save);
-        Login(s);
+        Login(s, user);
         Assert.Contains("scene Map", s.Do("click Canvas/Play"));
     }
 
@@ -90,20 +90,24 @@ public class FacebookTests : IDisposable
     public void GiftsGoToTheSelectedFriendsAndAskingReachesThem()
     {
         using var s = Fresh();
-        AliceOnMap(s);
+        string twoFriends = Path.Combine(s.Dir, "two-friends.json");
+        File.WriteAllText(twoFriends, File.ReadAllText(UserFile("example-user.json")).Replace("\"Bob Example\" }", "\"Bob Example\" }, { \"id\": \"100004\", \"name\": \"Dave Example\" }"));
+        s.Server.FbUsers["100004"] = new GameServer.FbUser { Id = "100004", Name = "Dave Example", Token = "dave" };
+        s.Server.Players["facebook:dave"] = new GameServer.Player { Key = "facebook:dave", Token = "d", UserData = Save };
+        AliceOnMap(s, user: twoFriends);
         s.Do("click ProfileButton");
         s.Do("click Profile/Body/SendTab");
         s.Do("click Send/SelectAll");
         s.Do("click Send/SendGifts");
         Assert.Empty(s.Server.FbGifts);
-        s.Do("click Send/Row(Clone)/Check");
+        s.Do("click Send/Row(Clone)[2]/Check");
         s.Do("click Send/SendGifts");
-        Assert.Equal("100002", s.Server.FbGifts.Single(g => g.From == "100001").To);
+        Assert.Equal("100004", s.Server.FbGifts.Single(g => g.From == "100001").To);
         Assert.Equal("show", s.Find<Animator>("Send/GiftSent").State());
 
         s.Do("click Profile/Body/AskTab");
         s.Do("click Ask/Request");
-        Assert.Equal(new[] { "100002", "100003" }, s.Server.FbRequests.Select(r => r.To));
+        Assert.Equal(new[] { "100002", "100004", "100003" }, s.Server.FbRequests.Select(r => r.To));
         Assert.Equal("show", s.Find<Animator>("Ask/Sent").State());
     }
 

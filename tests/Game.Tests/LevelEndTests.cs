@@ -82,6 +82,19 @@ public class LevelEndTests
         Assert.Equal((0, 55, null), ((int)save["Levels"]["5"]["Stars"], (int)save["Gems"], save["Levels"]["6"]));
     }
 
+    [Fact]
+    public void TwoLastProductsTakenInOneTapGiveTheResultsOnce()
+    {
+        using var s = Enter(5, "[{\"action\":0,\"type\":0,\"quantity\":1}]");
+        s.Do("click Canvas/PanelGoals/Start");
+        s.Do(Tap(0, -1));
+        WaitFor(s, () => Children(s, "CollectableItems").Length >= 2, 30);
+        var eggs = Children(s, "CollectableItems");
+        eggs[1].position = eggs[0].position;
+        s.Do(Tap(eggs[0].position.x, eggs[0].position.y));
+        Assert.Equal(85, (int)JObject.Parse(PlayerPrefs.GetString("Save"))["Gems"]);
+    }
+
     /// <summary>A chicken bought three seconds before a wave can't starve before it; level 8 kills the chickens
     /// (its pigs, fed, live on), level 10 every animal, each every 20 s of play.</summary>
     [Fact]
@@ -163,9 +176,10 @@ public class LevelEndTests
         Assert.Equal(("300", "3", "6", "4", "100", "2"), (Field("initGold"), Field("mis_1"), s.Find<Text>("misCap1/mis_id_1").text, Field("mis_2"), s.Find<Text>("misCap2/mis_id_2").text, Field("batMaxLevel/7")));
         s.Do("type LevelEditor/initGold lots");
         s.Do("type LevelEditor/mis_2 2");
+        s.Do("type LevelEditor/misCap2 102");
         s.Do("click LevelEditor/Save");
         var file = JObject.Parse(File.ReadAllText(Path.Combine(Resources.Root, "Config", "Level5.txt")));
-        Assert.Equal((0, "0 6 3|1 100 2"), ((int)file["initialGold"], string.Join("|", file["missions"].Select(m => $"{m["action"]} {m["type"]} {m["quantity"]}"))));
+        Assert.Equal((0, "0 6 3|1 102 2"), ((int)file["initialGold"], string.Join("|", file["missions"].Select(m => $"{m["action"]} {m["type"]} {m["quantity"]}"))));
         s.Do("click LevelEditor/Close");
         s.Do("click Canvas/Pause");
         s.Do("click PanelPause/Restart");

@@ -104,6 +104,11 @@ public class MapTests
         Assert.Contains("scene Game", s.Do("click SpecialPreview/Panel/Go"));
         Assert.Equal((8, 20), (GlobalScript.Instance.levelNumber, GlobalScript.Instance.GemsNumber));
         Assert.Contains("\"Gems\":20", PlayerPrefs.GetString("Save"));
+
+        using var refused = Map(30, 10, new[] { 1, 1, 1, 1, 1, 1, 1, 2, 1 }, "0_3|1_3|2_3|3_3|4_3|5_3|6_1");
+        refused.Do("click Level8");
+        refused.Do("click SpecialPreview/Panel/Go");
+        Assert.Equal(("Map", 30), (refused.Scene, GlobalScript.Instance.GemsNumber));
     }
 
     [Fact]

@@ -32,5 +32,10 @@ public class StartTests
         again.Do("click Canvas/Settings");
         again.Do("click SoundSettings/Music");
         Assert.False(again.Find<AudioSource>("SoundManager/WAVESANDBIRDS").mute);
+        again.Do("click Level1");
+        again.Do("click Canvas/Pause");
+        again.Do("click PanelPause/Music");
+        Assert.Contains("scene Map", again.Do("click PanelPause/Map"));
+        Assert.True(again.Find("SoundSettings/MuteMusic").activeSelf && again.Find<AudioSource>("SoundManager/WAVESANDBIRDS").mute);
     }
 }
