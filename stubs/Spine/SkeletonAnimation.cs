@@ -33,7 +33,5 @@ namespace Spine
         // Sets the animation playing on a track, replacing the one there.
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop) =>
             tracks[trackIndex] = new TrackEntry { TrackIndex = trackIndex, Animation = new Animation { Name = animationName }, Loop = loop };
-
-        public TrackEntry GetCurrent(int trackIndex) => tracks.TryGetValue(trackIndex, out TrackEntry e) ? e : null;
     }
 }

@@ -65,12 +65,9 @@ namespace UnityEngine
         }
 
         public void SetFloat(string name, float value) { parameters[name] = value; Check(); }
-        public void SetInteger(string name, int value) { parameters[name] = (float)value; Check(); }
         public void SetBool(string name, bool value) { parameters[name] = value; Check(); }
         public void SetTrigger(string name) { parameters[name] = "trigger"; Check(); }
-        public void ResetTrigger(string name) { parameters.Remove(name); }
         public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
-        public bool GetBool(string name) => parameters.TryGetValue(name, out var v) && v is bool b && b;
 
         void Enter(int layer, string state, float normalizedTime)
         {

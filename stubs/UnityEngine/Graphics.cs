@@ -49,12 +49,11 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX, flipY;
+        public bool flipX;
     }
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5;
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
@@ -80,15 +79,12 @@ namespace UnityEngine
         }
     }
 
-    public class Canvas : Behaviour
-    {
-        public int sortingOrder;
-    }
+    public class Canvas : Behaviour { }
 
     public class CanvasGroup : Component
     {
         public float alpha = 1;
-        public bool interactable = true, blocksRaycasts = true;
+        public bool blocksRaycasts = true;
     }
 
     public class ParticleSystem : Component
@@ -97,10 +93,7 @@ namespace UnityEngine
         public float startLifetime = 5;
         public bool isPlaying => playing;
         public void Play() { playing = true; }
-        public void Play(bool withChildren) { playing = true; }
         public void Stop() { playing = false; }
-        public void Stop(bool withChildren) { playing = false; }
-        public void Pause() { playing = false; }
         public void Simulate(float t, bool withChildren = true, bool restart = true) { }
     }
 
@@ -115,9 +108,8 @@ namespace UnityEngine
     {
         [NonSerialized] bool playing;
         [NonSerialized] public AudioClip lastOneShot;
-        public AudioClip clip;
-        public float volume = 1, pitch = 1;
-        public bool mute, loop, playOnAwake = true;
+        public float volume = 1;
+        public bool mute, loop;
         public bool isPlaying => playing && enabled;
         public void Play() { playing = true; }
         public void Pause() { playing = false; }

@@ -17,7 +17,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup => unscaledTime;
-        public static float timeSinceLevelLoad => time;
         public static int frameCount { get; private set; }
         public static float timeScale = 1f;
         internal static void Advance(float dt)
@@ -31,20 +30,19 @@ namespace UnityEngine
 
     public static class Input
     {
-        static bool held, down, up, pressNext, releaseNext;
+        static bool held, down, pressNext, releaseNext;
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetMouseButton(int button) => button == 0 && (held || down);
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
-        public static bool GetMouseButtonUp(int button) => button == 0 && up;
         internal static void Press(Vector2 at) { mousePosition = at; pressNext = true; }
         internal static void Release() { releaseNext = true; }
         internal static void BeginFrame()
         {
             if (pressNext) { down = true; held = true; pressNext = false; }
-            if (releaseNext) { up = true; held = false; releaseNext = false; }
+            if (releaseNext) { held = false; releaseNext = false; }
         }
-        internal static void EndFrame() { down = false; up = false; }
-        internal static void Reset() { held = down = up = pressNext = releaseNext = false; mousePosition = Vector3.zero; }
+        internal static void EndFrame() { down = false; }
+        internal static void Reset() { held = down = pressNext = releaseNext = false; mousePosition = Vector3.zero; }
     }
 
     public static class Screen
@@ -54,12 +52,9 @@ namespace UnityEngine
         public static int sleepTimeout;
     }
 
-    public enum RuntimePlatform { Android, IPhonePlayer, WebGLPlayer, LinuxPlayer }
-
     public static class Application
     {
         public static string version = Environment.GetEnvironmentVariable("GAME_VERSION") ?? "1.0";
-        public static RuntimePlatform platform = RuntimePlatform.Android;
         public static string persistentDataPath { get { Directory.CreateDirectory(Engine.DataPath); return Engine.DataPath; } }
         public static void OpenURL(string url) => Engine.Print("OpenURL " + url);
         public static void LoadLevel(string name) => SceneManagement.SceneManager.LoadScene(name);
@@ -105,10 +100,8 @@ namespace UnityEngine
         internal static void Reload() { values = null; }
         public static bool HasKey(string key) => Values.ContainsKey(key);
         public static int GetInt(string key, int defaultValue = 0) => Values.TryGetValue(key, out var v) && (v is long || v is int) ? Convert.ToInt32(v) : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) => Values.TryGetValue(key, out var v) && (v is double || v is float) ? Convert.ToSingle(v) : defaultValue;
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetInt(string key, int value) { Values[key] = (long)value; Save(); }
-        public static void SetFloat(string key, float value) { Values[key] = (double)value; Save(); }
         public static void SetString(string key, string value) { Values[key] = value; Save(); }
         public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
@@ -119,7 +112,6 @@ namespace UnityEngine
     {
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
         public override string ToString() => text;
     }
 
@@ -138,7 +130,6 @@ namespace UnityEngine
             }
             return null;
         }
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
         /// <summary>Not Unity's: the host registers the prefabs that scripts load by path.</summary>
         public static void Register(string path, Object asset) { prefabs[path] = asset; }
     }
@@ -185,24 +176,16 @@ namespace UnityEngine
         public override bool keepWaiting => !predicate();
     }
 
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting => predicate();
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         internal string scene;
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public int priority;
-        public bool allowSceneActivation = true;
         internal void Advance()
         {
             if (progress < 0.9f) progress = Math.Min(0.9f, progress + 0.3f);
-            else if (allowSceneActivation) Engine.LoadScene(scene);
+            else Engine.LoadScene(scene);
         }
     }
 }
@@ -212,16 +195,12 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; internal set; }
-        public bool isLoaded => true;
     }
-
-    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {
         public static Scene GetActiveScene() => new Scene { name = Engine.activeScene };
         public static void LoadScene(string sceneName) => Engine.LoadScene(sceneName);
-        public static void LoadScene(string sceneName, LoadSceneMode mode) => Engine.LoadScene(sceneName);
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
             var op = new AsyncOperation { scene = sceneName };
