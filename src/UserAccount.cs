@@ -45,17 +45,13 @@ namespace Fbctr
         public event EventHandler HasLoadWorldLeaderBoard;
         public event EventHandler HasLoadRequestableFriends;
 
-        private Action loginCallBack;
-
         /// <summary>
         /// Starts from a cleared account: Facebook login, then the player, their picture and friends,
-        /// then the game server is told who they are and who their friends are. callBack runs after
-        /// HasLoggedIn.
+        /// then the game server is told who they are and who their friends are.
         /// </summary>
         public void login(Action callBack = null)
         {
             Reset();
-            loginCallBack = callBack;
             if (FB.IsInitialized)
             {
                 FB.LogInWithReadPermissions(new List<string> { "public_profile", "user_friends" }, OnLogin);
@@ -115,10 +111,6 @@ namespace Fbctr
                 leaderBoardready = true;
                 fbctr.isInit = true;
                 Raise(HasLoggedIn);
-                if (loginCallBack != null)
-                {
-                    loginCallBack();
-                }
             });
         }
 
@@ -145,7 +137,6 @@ namespace Fbctr
                     friend.gems = Int(board[i], "gems");
                 }
             }
-            leaderBoardready = true;
         }
 
         public void LoadGifts()
