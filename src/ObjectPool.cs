@@ -51,8 +51,7 @@ public class ObjectPool : MonoBehaviour
     {
         GameObject obj = null;
         List<GameObject> free = GetFreeList(prefab);
-        // Copies destroyed with their parent meanwhile are dropped.
-        while (!forceInstantiate && obj == null && free.Count > 0)
+        if (!forceInstantiate && free.Count > 0)
         {
             obj = free[free.Count - 1];
             free.RemoveAt(free.Count - 1);
@@ -99,12 +98,7 @@ public class ObjectPool : MonoBehaviour
             Destroy(obj);
             return;
         }
-        List<GameObject> free = GetFreeList(prefab);
-        // Pushing twice must not hand the same copy out twice.
-        if (!free.Contains(obj))
-        {
-            free.Add(obj);
-        }
+        GetFreeList(prefab).Add(obj);
     }
 
     /// <summary>
