@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Passes expand and collapse completion on to the gift list.
+/// Passes expand and collapse completion on to the RequestFriendList.
 /// </summary>
 public class GiftableListExpanding : MonoBehaviour
 {

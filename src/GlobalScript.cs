@@ -212,7 +212,7 @@ public class GlobalScript : MonoBehaviour
                 }
                 else if (int.Parse((levels.list[i].GetField("bestTime").ToString())) < levelsInfo[int.Parse(levels.keys[i])].bestTime)
                 {
-                    // A level already here (the map's first one) takes the stored record when it is better.
+                    // A level already here takes the stored record when it is better.
                     levelsInfo[int.Parse(levels.keys[i])].Stars = int.Parse((levels.list[i].GetField("Stars").ToString()));
                     levelsInfo[int.Parse(levels.keys[i])].bestTime = int.Parse((levels.list[i].GetField("bestTime").ToString()));
                 }
