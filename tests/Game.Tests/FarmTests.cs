@@ -103,6 +103,7 @@ public class FarmTests
     public void AnimalsWanderingTurnBackAtTheEdgeOfTheField()
     {
         using var s = Farm(7);
+        Random.InitState(2); // a seed under which an animal turns to 360 degrees, which reads back as 0
         s.Do("click Canvas/PanelGoals/Start");
         for (int i = 0; i < 4; i++) s.Do(Tap(-3 + 2 * i, -1));
         for (int t = 0; t < 45; t++)
