@@ -110,6 +110,9 @@ public class MapTests
     public void AWatchedVideoGivesGems()
     {
         using var s = Map(20, 3, new[] { 1, 1 });
+        Assert.Contains("scene Game", s.Do("click Level3"));
+        s.Do("click Canvas/Pause");
+        Assert.Contains("scene Map", s.Do("click PanelPause/Map"));
         s.Do("wait 6");
         s.Do("click Canvas/GetGems");
         s.Do("click GemsPanel/GemsChoice/Video");
