@@ -67,7 +67,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) { parameters[name] = value; Check(); }
         public void SetBool(string name, bool value) { parameters[name] = value; Check(); }
         public void SetTrigger(string name) { parameters[name] = "trigger"; Check(); }
-        public float GetFloat(string name) => parameters.TryGetValue(name, out var v) && v is float f ? f : 0;
 
         void Enter(int layer, string state, float normalizedTime)
         {

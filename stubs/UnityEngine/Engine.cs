@@ -178,7 +178,6 @@ namespace UnityEngine
         internal static void Created(GameObject go) => roots.Add(go);
         internal static void AddRoot(GameObject go) { if (!go.asset && !go.destroyed && !roots.Contains(go)) roots.Add(go); }
         internal static void RemoveRoot(GameObject go) => roots.Remove(go);
-        internal static int RootIndex(GameObject go) => roots.IndexOf(go);
         public static IEnumerable<GameObject> Roots() => roots.Where(r => !r.destroyed).ToArray();
         internal static IEnumerable<GameObject> LiveObjects()
         {
