@@ -40,7 +40,8 @@ public class FBLoginHandle : MonoBehaviour
         btn.localScale = Vector3.one;
         errLogin.localScale = Vector3.one;
         btnAnim.SetTrigger("Enable");
-        // The error message clears itself after 4 seconds.
+        // The error message clears itself 4 seconds after the last error.
+        StopAllCoroutines();
         StartCoroutine(HideErr());
     }
     IEnumerator HideErr()

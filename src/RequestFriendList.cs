@@ -49,7 +49,8 @@ public class RequestFriendList : FBContainerTab
             else
             {
                 // Subscribes before starting the load, so a load that finishes inside the call
-                // still reaches LoadLeaderBoard.
+                // still reaches LoadLeaderBoard. It is subscribed once however often the tab opens.
+                fbctr.UserAccount.HasLoadRequestableFriends -= LoadLeaderBoard;
                 fbctr.UserAccount.HasLoadRequestableFriends += LoadLeaderBoard;
                 fbctr.UserAccount.loadRequestableFriends();
                 loading.SetActive(true);
@@ -63,6 +64,8 @@ public class RequestFriendList : FBContainerTab
     /// </summary>
     private void LoadLeaderBoard(object sender, System.EventArgs e)
     {
+        // Detaches, so a second load still on its way does not move to the next page.
+        fbctr.UserAccount.HasLoadRequestableFriends -= LoadLeaderBoard;
         friendListLoaded = true;
 
         if (fbctr.isInit && fbctr.UserAccount.user != null)
@@ -97,9 +100,10 @@ public class RequestFriendList : FBContainerTab
     private void UpdateList_All()
     {
         friendList.Clear();
-        LeaderBoardModel.LeaderBoard list = fbctr.UserAccount.requestableFriends;
+        LeaderBoardModel.LeaderBoard list = new LeaderBoardModel.LeaderBoard();
         int nbrAdded = 0;
-        // Appends into fbctr's requestableFriends list itself, not a copy.
+        // A copy of fbctr's requestableFriends, so the account's own list is left as it is.
+        list.friends.AddRange(fbctr.UserAccount.requestableFriends.friends);
         list.friends.AddRange(fbctr.UserAccount.invitableFriends.friends);
         foreach (LeaderBoardModel.Friend friend in list.friends)
         {
@@ -110,6 +114,7 @@ public class RequestFriendList : FBContainerTab
                 nbrAdded++;
             }
         }
+        requestableNumber = nbrAdded;
     }
 
     /// <summary>
@@ -129,8 +134,9 @@ public class RequestFriendList : FBContainerTab
 
         if (invitableFriends.friends.Count < maxFriendsShow)
         {
+            int requestableCount = invitableFriends.friends.Count;
             invitableFriends.friends.AddRange(fbctr.UserAccount.GetRangeInvitableFriends(lastShowedInvitableFriendIndex + 1, maxFriendsShow - invitableFriends.friends.Count).friends);
-            if (invitableFriends.friends.Count > 0)
+            if (invitableFriends.friends.Count > requestableCount)
             {
                 lastShowedInvitableFriendIndex = FindIndexOfInvitableFriend(invitableFriends.friends[invitableFriends.friends.Count - 1], fbctr.UserAccount.invitableFriends.friends);
             }
@@ -150,6 +156,13 @@ public class RequestFriendList : FBContainerTab
             }
 
             requestableNumber++;
+        }
+
+        // Rows left over from a longer page are hidden and dropped, as sent rows are.
+        for (int i = friendList.Count - 1; i >= invitableFriends.friends.Count; i--)
+        {
+            friendList[i].gameObject.SetActive(false);
+            friendList.RemoveAt(i);
         }
     }
 

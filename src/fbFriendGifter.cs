@@ -27,7 +27,7 @@ public class fbFriendGifter : MonoBehaviour
         gifts.text = "+" + friend.gifts;
 
         DateTime dt = new DateTime(1970, 1, 1, 0, 0, 0, 0, System.DateTimeKind.Utc);
-        string now = DateTime.UtcNow.ToString("MMMM dd, yyyy");
+        string now = DateTime.Now.ToString("MMMM dd, yyyy");
         // friend.date is Unix seconds in UTC, shown here in local time.
         dt = dt.AddSeconds(friend.date).ToLocalTime();
         String dtStr = dt.ToString("MMMM dd, yyyy");

@@ -23,7 +23,7 @@ public class fbFriendRequester : MonoBehaviour
         username.text = friend.name + " need some gifts.";
 
         DateTime dt = new DateTime(1970, 1, 1, 0, 0, 0, 0, System.DateTimeKind.Utc);
-        string now = DateTime.UtcNow.ToString("MMMM dd, yyyy");
+        string now = DateTime.Now.ToString("MMMM dd, yyyy");
         // friend.date is Unix seconds, shown as local time, formatted as in fbFriendGifter.
         dt = dt.AddSeconds(friend.date).ToLocalTime();
         String dtStr = dt.ToString("MMMM dd, yyyy");

@@ -112,6 +112,36 @@ public class FacebookTests : IDisposable
     }
 
     [Fact]
+    public void AskingPagesThroughTheFriendsOnePageAnOpening()
+    {
+        using var s = Fresh();
+        AliceOnMap(s);
+        s.Do("click ProfileButton");
+        var ask = s.Find("Profile/Body/Tabs").transform.Find("Ask").GetComponent<RequestFriendList>();
+        ask.LoadContents();
+        ask.LoadContents();
+        s.Do("wait 1");
+        Assert.Equal(new[] { "Bob Example", "Carol Example" }, ask.GetComponentsInChildren<FbFriendCheckBox>().Select(r => r.username.text));
+        s.Do("click Profile/Body/SendTab");
+        s.Do("click Profile/Body/AskTab");
+        Assert.Empty(ask.GetComponentsInChildren<FbFriendCheckBox>());
+        Assert.Equal("show", s.Find<Animator>("Ask/Empty").State());
+    }
+
+    [Fact]
+    public void AskingWithTheWholeListLoadedReachesEveryFriend()
+    {
+        using var s = Fresh();
+        AliceOnMap(s);
+        s.Do("click ProfileButton");
+        s.Find("Profile/Body/Tabs").transform.Find("Ask").GetComponent<RequestFriendList>().loadAllFriends = true;
+        s.Do("click Profile/Body/AskTab");
+        s.Do("click Ask/Request");
+        Assert.Equal("100002", s.Server.FbRequests.Single().To);
+        Assert.Equal(new[] { "100001", "100002" }, fbctr.UserAccount.requestableFriends.friends.Select(f => f.id));
+    }
+
+    [Fact]
     public void ClaimingAReceivedGiftAddsItsGemsAndRemovesIt()
     {
         using var s = Fresh();
