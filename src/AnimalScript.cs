@@ -192,8 +192,8 @@ public class AnimalScript : MonoBehaviour
                 else if (Vector3.Distance(myBody.eulerAngles, new Vector3(0, 0, rotationAngle)) < 1f && elapsedTime >= updateTargetRate)
                 {
                     elapsedTime = 0f;
-                    // Random.Range with ints excludes the maximum, so the index is 0 to 3.
-                    targetPos = targetsCoordinations[Random.Range(0, 4)];
+                    // Random.Range with ints excludes the maximum, so the index is 0 to 4.
+                    targetPos = targetsCoordinations[Random.Range(0, 5)];
 
                     newRotationTarget = true;
                 }

@@ -170,6 +170,11 @@ public class AnimalScript2 : AnimalScript, IPoolObject, ISortable
         }
         else
         {
+            if (closestGrassTransform != null)
+            {
+                closestGrassTransform.GetComponent<GrassPartScript>().tragetedByAnimal = false;
+                closestGrassTransform = null;
+            }
             CalculateClosestGrass();
         }
     }

@@ -121,7 +121,7 @@ public class CollectableItemsManager : MonoBehaviour
 
             if (item.Value.gameObject.activeInHierarchy && itemScript.collectableByDog && itemScript.IsAbleToBeCollected(false))
             {
-                if(item.Value.GetComponent<ItemScript>().targettingDog != null)
+                if(item.Value.GetComponent<ItemScript>().targettingDog != null && item.Value.GetComponent<ItemScript>().targettingDog != dogScript)
                 {
                     float distaceItemToTargettingDog = Vector2.Distance(item.Value.GetComponent<ItemScript>().targettingDog.transform.localPosition, item.Value.localPosition);
                     // An item is left to its current dog unless this dog is more than 10 units
@@ -147,7 +147,7 @@ public class CollectableItemsManager : MonoBehaviour
 
             collectable.GetComponent<ItemScript>().targettingDog = dogScript;
 
-            if(previousDog != null)
+            if(previousDog != null && previousDog != dogScript)
             {
                 // The dog that lost its target searches again, which can cascade to other dogs.
                 previousDog.CalculateClosestCollectable();

@@ -67,8 +67,9 @@ public class RateAndReport : MonoBehaviour
     {
         reporting.localScale = Vector3.zero;
         normalButtons.localScale = Vector3.one;
-        // The review is URL-escaped so spaces and ampersands do not break the query string.
-        if (sending && review.text != string.Empty)
+        // The review is URL-escaped so spaces and ampersands do not break the query string. An empty
+        // input field's text still holds a zero-width space, which does not count as a review.
+        if (sending && review.text.Trim('\u200B') != string.Empty)
         {
             string os;
             os = "android";

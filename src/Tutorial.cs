@@ -68,7 +68,7 @@ public class Tutorial : MonoBehaviour
     }
 
     /// <summary>
-    /// Moves to the next step; after the last step the index stays on it.
+    /// Moves to the next step; after the last step the index stays on it and no hint is current.
     /// </summary>
     public void ActionDone(ActionType action)
     {
@@ -81,6 +81,10 @@ public class Tutorial : MonoBehaviour
             {
                 currentHintIndex++;
                 currentHintName = actions[currentHintIndex].name;
+            }
+            else
+            {
+                currentHintName = ActionType.NONE;
             }
 
         }

@@ -165,6 +165,8 @@ public class LevelEndTests
         Assert.Contains(Children(s, "CollectableItems"), e => Vector2.Distance(e.position, hand.position) < 0.01f);
         s.Do("tap CollectableItems/Egg(Clone)");
         Assert.Equal((Vector3.zero, "Everything you collect goes to the warehouse.", 0f), (hand.localScale, s.Find<TextMeshPro>("Managers/TutoCloud/Text").text, Time.timeScale));
+        // That was the last step: the eggs laid next bring no hand back.
+        for (int t = 0; t < 20; t++) { s.Do("wait 1"); Assert.Equal(Vector3.zero, hand.localScale); }
     }
 
     [Fact]
