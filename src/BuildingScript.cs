@@ -58,6 +58,11 @@ public class BuildingScript : UpgradableScript
         endProdParticleSys = clockParentGO.transform.FindChild("Hit_04").GetComponent<ParticleSystem>();
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        EventManager.OnMoneyChange -= UpdateSwitchButton;
+    }
 
     /// <summary>
     /// Reserves up to maxItemsToCraft batches, taking each batch's inputs from the warehouse
@@ -181,6 +186,7 @@ public class BuildingScript : UpgradableScript
         else
         {
             buildingObjects[1] = buildingObject2;
+            EventManager.OnMoneyChange -= UpdateSwitchButton;
             EventManager.OnMoneyChange += UpdateSwitchButton;
         }
         base.SetUp(buildingObject);

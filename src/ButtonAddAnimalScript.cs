@@ -25,12 +25,17 @@ public class ButtonAddAnimalScript : MonoBehaviour
         mapper = Camera.main.GetComponent<Mapper>();
         parentScript = transform.parent.GetComponent<AddAnimalsPanel>();
 
-        // Subscribed in Awake and never removed here.
+        // Subscribed in Awake and removed in OnDestroy.
         EventManager.OnMoneyChange += MoneyChanged;
 
         animalObject = new AnimalObject(animalType);
         price.Number = animalObject.price;
         button = GetComponent<Button>();
+    }
+
+    void OnDestroy()
+    {
+        EventManager.OnMoneyChange -= MoneyChanged;
     }
 
     public void InitAnimal()

@@ -18,12 +18,17 @@ public class ButtonAddDogScript : MonoBehaviour
     public Color inActiveColor;
     void Awake()
     {
-        // Subscribed in Awake and never removed here.
+        // Subscribed in Awake and removed in OnDestroy.
         EventManager.OnMoneyChange += MoneyChanged;
 
         dogObject = new DogObject(dogType);
         button = GetComponent<Button>();
         price.Number = dogObject.price;
+    }
+
+    void OnDestroy()
+    {
+        EventManager.OnMoneyChange -= MoneyChanged;
     }
 
     public void InitDog()

@@ -12,6 +12,7 @@ public class GoldInProgress : MonoBehaviour {
 
     public void Show(int level, int gold) {
         golds.Number = gold;
+        boat.sprite = boats[level - 1];
         anim.Play("Show");
     }
 

@@ -245,9 +245,9 @@ public class ShopScript : UpgradableScript, ISlotsDatasource
     {
         base.LevelUp(confirmed);
         shopObject = (ShopObject)upgradbleObject;
-        // A level change can change slotsNumber, so slots are rebuilt empty. Any goods in them are
-        // dropped without adjusting ItemsValue.
-        slots = new Slot[shopObject.slotsNumber];
+        // A level change can change slotsNumber, so slots are resized. Any goods in them are kept,
+        // and so is ItemsValue.
+        System.Array.Resize(ref slots, shopObject.slotsNumber);
     }
     public void UpdateTimeUI(float currentTime)
     {

@@ -222,12 +222,11 @@ public class TransporterScript : UpgradableScript, ISlotsDatasource
     public void Commit()
     {
 
-        // The loop stops at the first empty slot. Goods in any later slot are not removed from
-        // their source.
+        // Empty slots are skipped, so goods in later slots are still removed from their source.
         foreach (Slot s in slots)
             {
                 if (s.itemObject == null)
-                    break;
+                    continue;
 
                 // This is an exact type match, so subclasses of DogObject or AnimalObject fall
                 // through to the warehouse branch.
@@ -276,7 +275,7 @@ public class TransporterScript : UpgradableScript, ISlotsDatasource
     {
         base.LevelUp(confirmed);
         transporterObject = (TransporterObject)upgradbleObject;
-        slots = new Slot[transporterObject.slotsNumber];
+        System.Array.Resize(ref slots, transporterObject.slotsNumber);
     }
 
     public void UpdateTimeUI(float currentTime)

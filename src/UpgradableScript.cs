@@ -77,18 +77,24 @@ public class UpgradableScript : MonoBehaviour {
 
     }
 
+    protected virtual void OnDestroy()
+    {
+        EventManager.OnMoneyChange -= new EventManager.MoneyChange(UpdatePanelUI);
+    }
+
     public virtual void SetUp(UpgradableObject upgradbleObject)
     {
 
         this.upgradbleObject = upgradbleObject;
-        // Subscribes on every SetUp call. Calling it twice registers the handler twice.
+        // Removed first, so calling SetUp again still leaves a single handler.
+        EventManager.OnMoneyChange -= new EventManager.MoneyChange(UpdatePanelUI);
         EventManager.OnMoneyChange += new EventManager.MoneyChange(UpdatePanelUI);
 
         UpdateLevelUI();
     }
     protected virtual void UpdateLevelUI()
     {
-        priceText.Number = upgradbleObject.GetPriceByLevel(upgradbleObject.Level);
+        priceText.Number = upgradbleObject.GetPriceByLevel(upgradbleObject.Level + 1);
         Sprite sprite = GetSpriteByLevel(upgradbleObject.Level);
 
 

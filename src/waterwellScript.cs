@@ -105,6 +105,7 @@ public class WaterwellScript : UpgradableScript
 		// maxCapacity 100 and speed 2 give 0.5 per step, or 50 per second.
 		float fillAmount = fillRate * waterwellObject.maxCapacity / waterwellObject.speed;
 		float timeing = 0;
+		bool soundPlayed = false;
 
         SoundManager.Play(soundOnFill, Vector3.zero);
         progressBarCraft.Show();
@@ -123,12 +124,16 @@ public class WaterwellScript : UpgradableScript
 			// real time.
 			timeing += fillRate;
 
-			// Extra fill sounds play at about 1.2, 2.4 (only if speed is above 3) and 3.6 (only if
-			// speed is above 4) step-time.
+			// Extra fill sounds play once at about 1.1, 2.3 (only if speed is above 3) and 3.5 (only
+			// if speed is above 4) step-time; soundPlayed keeps each window to one sound.
 			if ((1.1f < timeing && 1.3f > timeing) || (waterwellObject.speed > 3.0f && 2.3f < timeing && 2.5f > timeing) || (waterwellObject.speed > 4.0f && 3.5f < timeing && 3.7f > timeing))
 			{
-                SoundManager.Play(soundOnFill, Vector3.zero);
+				if (!soundPlayed)
+					SoundManager.Play(soundOnFill, Vector3.zero);
+				soundPlayed = true;
 			}
+			else
+				soundPlayed = false;
 
 			yield return new WaitForSeconds(fillRate);
 		}
@@ -173,8 +178,11 @@ public class WaterwellScript : UpgradableScript
 		// Canceling filling on level up
 		StopCoroutine("FillCoroutine");
 		// This must be cleared here because the coroutine's own reset is skipped when it is
-		// stopped.
+		// stopped, and so must its bar, bubbles and load animation.
 		filling = false;
+		progressBarCraft.Hide();
+		bubbles.Stop();
+		WaterSprite.Play("idle", 1);
 	}
 
 	public void NoticeMeSenpai()
@@ -188,7 +196,14 @@ public class WaterwellScript : UpgradableScript
 		// read it.
 		base.SetUp(waterwellObject);
 		UpdateAmountUI(waterwellObject.CurrentCapacity);
+        EventManager.OnMoneyChange -= updateFillDisplay;
         EventManager.OnMoneyChange += updateFillDisplay;
+	}
+
+	protected override void OnDestroy()
+	{
+		base.OnDestroy();
+		EventManager.OnMoneyChange -= updateFillDisplay;
 	}
 
 	protected override Sprite GetSpriteByLevel(int level)

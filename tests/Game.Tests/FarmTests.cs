@@ -82,6 +82,11 @@ public class FarmTests
         Assert.Equal(1f, s.Find<UnityEngine.UI.Image>("Well/Bar/Water").fillAmount, 3);
         s.Do(Tap(0, -2.5f));
         Assert.Equal(6, Children(s, "Grass").Length);
+        for (int i = 0; i < 4; i++) s.Do(Tap(-3 + 2 * i, -1.3f));
+        s.Do("tap Well");
+        s.Do("click Well/Panel");
+        s.Do("click Well/Panel");
+        Assert.Equal((10, false, "idle", false), (Children(s, "Grass").Length, s.Find<ParticleSystem>("Well/Bubbles").isPlaying, s.Find<Animator>("Well/Water").State(1), Shown(s, "Well/Progress/PS")));
     }
 
     [Fact]

@@ -42,7 +42,7 @@ public class TradeAndCrowTests
         Assert.Contains("not interactable", s.Do("click Building2/UI/Switch"));
     }
 
-    /// <summary>The goods start inside the drop zone (from its y up by its height) and fall onto the field.</summary>
+    /// <summary>The goods start inside the drop zone (from its y up by its height) and fall onto the field; arming the shop's upgrade before buying keeps them.</summary>
     [Fact]
     public void GoodsBoughtByPlaneComeDownByParachute()
     {
@@ -53,6 +53,7 @@ public class TradeAndCrowTests
         s.Do("click PanelShop/List/Row0/x5");
         Assert.Equal(("600", "x10", "x5"), (Text(s, "PanelShop/Total"), Text(s, "PanelShop/Slots/Slot0/Count"), Text(s, "PanelShop/Slots/Slot1/Count")));
         Assert.Contains("not on screen", s.Do("click PanelShop/List/Row0/x10"));
+        s.Do("click Shop/Panel");
         s.Do("click PanelShop/Buy");
         int left = Seconds(s);
         Assert.Equal((200, "hide"), (Gold(s), s.Find<Animator>("Canvas/PanelShop").State()));
@@ -67,6 +68,21 @@ public class TradeAndCrowTests
         WaitFor(s, () => Drops().All(d => d.collectableByDog), 10);
         s.Do("tap CollectableItems/Strawberry(Clone)");
         Assert.InRange(Stock(new ItemObject(ItemType.Strawberry)), 1, 15);
+    }
+
+    /// <summary>Arming the boat's upgrade keeps its cargo; a slot unloaded before the trip leaves the goods after it on board.</summary>
+    [Fact]
+    public void TheBoatShipsTheGoodsLeftInItsSlots()
+    {
+        using var s = Level(7);
+        s.Do("tap Warehouse");
+        s.Do("click Animals/Animal0");
+        s.Do("click Animals/Animal1");
+        s.Do("click Boat/Panel");
+        s.Do("click PanelWarehouse/Slots/Slot0");
+        Assert.Equal("5000", Text(s, "PanelWarehouse/Sell/Total"));
+        s.Do("click PanelWarehouse/Sell/Confirm");
+        Assert.Equal(new[] { "Chicken(Clone)", "Chicken(Clone)", "Cow(Clone)" }, s.Find("Animals").transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name));
     }
 
     /// <summary>Crows come at 20 s and every 40 s. The first, tapped once, breaks its cage and escapes;
