@@ -148,9 +148,11 @@ public class ConditionScript : MonoBehaviour
                     conditionsmanager.CheckConditions();
                     // currentLevel still holds the level before the upgrade, so this branch runs
                     // on the first purchase from level 0. It shows the description instead of the
-                    // hit effect.
+                    // hit effect, with the objects built again for the new level.
                     if (currentLevel < 1)
                     {
+                        currentLevel = GlobalScript.Instance.Conditions[conditionId];
+                        SetUp();
                         ShowDisc();
                         showpshit = false;
                     }
@@ -236,8 +238,8 @@ public class ConditionScript : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the description for the level now saved, which after an upgrade is one above the level
-    /// SetUp was built with. Plane reuses the boat layout.
+    /// Shows the description for the level now saved, which SetUp must have been built with. Plane
+    /// reuses the boat layout.
     /// </summary>
     public void ShowDisc()
     {

@@ -32,9 +32,9 @@ public class Fade : MonoBehaviour
 
     public static void FadeIn()
     {
-         // The flag stops repeated calls from restarting the fade; an inactive overlay is skipped
-         // entirely.
-         if (!fadeActive && image.gameObject.activeInHierarchy)
+         // The flag stops repeated calls from restarting the fade; a missing or inactive overlay is
+         // skipped entirely.
+         if (!fadeActive && image != null && image.gameObject.activeInHierarchy)
         {
             // Blocks touches on what lies behind while dimmed.
             image.raycastTarget = true;
@@ -61,7 +61,7 @@ public class Fade : MonoBehaviour
     //Fade out, animates via a coroutine (decreases the colour opacity over time).
     public static void FadeOut()
     {
-        if (fadeActive && image.gameObject.activeInHierarchy)
+        if (fadeActive && image != null && image.gameObject.activeInHierarchy)
         {
 
             fadeActive = false;

@@ -63,6 +63,7 @@ public class GameInMore : MonoBehaviour {
             WWW www = new WWW(iconL);
             yield return www;
             Sprite spriteI = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+            www.Dispose();
             if (spriteI != null)
             {
                 icon.sprite = spriteI;
@@ -73,6 +74,7 @@ public class GameInMore : MonoBehaviour {
             WWW www = new WWW(coverL);
             yield return www;
             Sprite spriteI = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+            www.Dispose();
             if (spriteI != null)
             {
                 cover.sprite = spriteI;

@@ -327,14 +327,14 @@ public class GlobalScript : MonoBehaviour
         if (levelObject.bestTime < levelsInfo[levelNumber].bestTime)
         {
             levelsInfo[levelNumber].bestTime = levelObject.bestTime;
-            if (levelObject.Stars > (levelsInfo[levelNumber].Stars))
-            {
-                newStars = levelObject.Stars - levelsInfo[levelNumber].Stars;
-                levelsInfo[levelNumber].Stars = levelObject.Stars;
-                levelAmeliorated = true;
-                newScoreLevel = levelNumber;
-                
-            }
+        }
+        if (levelObject.Stars > (levelsInfo[levelNumber].Stars))
+        {
+            newStars = levelObject.Stars - levelsInfo[levelNumber].Stars;
+            levelsInfo[levelNumber].Stars = levelObject.Stars;
+            levelAmeliorated = true;
+            newScoreLevel = levelNumber;
+            
         }
         if (!levelsInfo.ContainsKey(levelNumber + 1) && levelObject.Stars > 0 && levelsInfo[levelNumber].type == LevelType.NORMAL)
         {
@@ -524,7 +524,7 @@ public class GlobalScript : MonoBehaviour
 
         requestSent = false;
 
-        if (response != null && response.DataAsText != string.Empty)
+        if (response != null && response.IsSuccess && response.DataAsText != string.Empty)
         {
             initJson = response.DataAsText;
 
@@ -627,7 +627,7 @@ public class GlobalScript : MonoBehaviour
     public Dictionary<int, int> ConditionsFromString(string conditionsString)
     {
         if (conditionsString == null || conditionsString == string.Empty)
-            return null;
+            return new Dictionary<int, int>();
 
         Dictionary<int, int> conds = new Dictionary<int, int>();
         

@@ -200,9 +200,9 @@ public class LevelManager : MonoBehaviour
         else
         {
             float amt = 0;
-            // amt rises by 0.1 each frame, so from the tenth frame on the lerp factor is at least
-            // 1 and the panel sits at 0, but the loop keeps running for about 56000 frames.
-            while (amt < 5600)
+            // amt rises by 0.1 each frame, so by the tenth frame the lerp factor reaches 1, the
+            // panel sits at 0 and the loop ends, leaving the map free to scroll.
+            while (amt < 1)
             {
                 amt += 0.1f;
                 contentPanel.transform.localPosition = new Vector3(Mathf.Lerp(contentPanel.transform.localPosition.x, 0, amt), contentPanel.transform.localPosition.y, contentPanel.transform.localPosition.z);

@@ -202,7 +202,7 @@ public class mapLevel : MonoBehaviour {
             if (section.GetComponent<MapSection>().myState != LevelState.CURRENT)
                 section.GetComponent<MapSection>().myState = LevelState.UNLOCKED;
 
-            if (starsEarned > 0 )
+            if (starsEarned > 0 && friendsPreview != null)
             {
                     friendsPreview.transform.localPosition = new Vector3(0, 26f, 0);
             }

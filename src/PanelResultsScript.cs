@@ -54,11 +54,15 @@ public class PanelResultsScript : MonoBehaviour
             GlobalScript.Instance.GemsNumber += rewardsEarned;
         }
 
-        //display best time
-        if (mapper.timePanelScript.CurrentTime
+        //display best time, counted as the record counts it below
+        if (mapper.timePanelScript.CurrentTime +
+            (mapper.gameManager.elixirsUsed *
+            mapper.stopTimeScript.rollbackTimeDuration)
             < mapper.missionManager.bestTime)
         {
-            bestTimeText.text = timeText.text;
+            bestTimeText.text = GetTimeTextFromSeconds(mapper.timePanelScript.CurrentTime +
+                (mapper.gameManager.elixirsUsed *
+                mapper.stopTimeScript.rollbackTimeDuration));
         }
         else
         {
@@ -66,11 +70,14 @@ public class PanelResultsScript : MonoBehaviour
                 GetTimeTextFromSeconds(mapper.missionManager.bestTime);
         }
 
+        // The stars are recorded whatever the time; LevelFinished keeps the most.
+        GlobalScript.Instance.levelObject.Stars = starsEarned;
         //record only if time is better than current record in the level
-        if (mapper.timePanelScript.CurrentTime <
+        if (mapper.timePanelScript.CurrentTime +
+            (mapper.gameManager.elixirsUsed *
+            mapper.stopTimeScript.rollbackTimeDuration) <
             GlobalScript.Instance.levelObject.bestTime)
         {
-            GlobalScript.Instance.levelObject.Stars = starsEarned;
             // The stored best time adds each elixir's rollback duration back on. Rewinding with
             // elixirs therefore cannot produce a lower record.
             GlobalScript.Instance.levelObject.bestTime =

@@ -318,11 +318,15 @@ public class SoundManager : MonoBehaviour
         {
             volumeScale = Mathf.MoveTowards(volumeScale, 1, 1f/100f);
             instance.musics[next].audioSource.volume = volumeScale;
-            instance.musics[instance.currentMusic].audioSource.volume = instance.musics[instance.currentMusic].Volume - volumeScale;
-
-            if (instance.musics[instance.currentMusic].audioSource.volume < 0)
+            // With no current track (EMPTY) there is nothing to fade out.
+            if (instance.musics.ContainsKey(instance.currentMusic))
             {
-                instance.musics[instance.currentMusic].audioSource.volume = 0;
+                instance.musics[instance.currentMusic].audioSource.volume = instance.musics[instance.currentMusic].Volume - volumeScale;
+
+                if (instance.musics[instance.currentMusic].audioSource.volume < 0)
+                {
+                    instance.musics[instance.currentMusic].audioSource.volume = 0;
+                }
             }
 
             if(instance.musics[next].audioSource.volume > instance.musics[next].Volume)
@@ -335,7 +339,10 @@ public class SoundManager : MonoBehaviour
         }
 
         instance.musics[next].audioSource.volume = instance.musics[next].Volume;
-        instance.musics[instance.currentMusic].audioSource.Stop();
+        if (instance.musics.ContainsKey(instance.currentMusic))
+        {
+            instance.musics[instance.currentMusic].audioSource.Stop();
+        }
         instance.currentMusic = next;
     }
 

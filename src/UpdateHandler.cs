@@ -33,9 +33,10 @@ public class UpdateHandler : MonoBehaviour {
         if ((res != null) && (res.DataAsText != string.Empty))
         {
             JSONObject json = new JSONObject(res.DataAsText);
-            string newVersionState = json["new_version"].ToString();
-            newVersionState = newVersionState.Replace("\"", string.Empty);
-            // Anything other than "false" counts as a new version, including a missing field.
+            string newVersionState = json["new_version"]?.ToString();
+            newVersionState = newVersionState?.Replace("\"", string.Empty);
+            // Anything other than "false" counts as a new version; a missing field, as in an error
+            // page, counts as none.
             if (newVersionState != null && newVersionState != "false")
             {
                 VersionCode.text = "version " + newVersionState + " note";

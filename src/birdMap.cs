@@ -56,6 +56,8 @@ public class BirdMap : MonoBehaviour
 
 	void OnEnable()
 	{
+		// On the first activation Awake has already started it, so that copy stops first.
+		StopCoroutine("RotateToCorrect");
 		StartCoroutine("RotateToCorrect");
 		
 	}

@@ -87,6 +87,7 @@ public class game : MonoBehaviour
 			yield return www;
 			// The pivot is at the bottom-left corner.
 			spriteI = Sprite.Create (www.texture, new Rect (0, 0, www.texture.width, www.texture.height), new Vector2 (0, 0));
+			www.Dispose ();
 			if (spriteI != null) {
 				icon.sprite = spriteI;
 			}
@@ -96,6 +97,7 @@ public class game : MonoBehaviour
 			www = new WWW (coverL);
 			yield return www;
 			spriteI = Sprite.Create (www.texture, new Rect (0, 0, www.texture.width, www.texture.height), new Vector2 (0, 0));
+			www.Dispose ();
 			if (spriteI != null) {
 				cover.sprite = spriteI;
 			}

@@ -45,7 +45,7 @@ namespace BestHTTP
                 try
                 {
                     using (HttpResponseMessage msg = await client.GetAsync(Engine.ResolveUrl(Uri), cts.Token))
-                        response = new HTTPResponse(await msg.Content.ReadAsStringAsync(cts.Token));
+                        response = new HTTPResponse(await msg.Content.ReadAsStringAsync(cts.Token), msg.IsSuccessStatusCode || msg.StatusCode == System.Net.HttpStatusCode.NotModified);
                     state = HTTPRequestStates.Finished;
                 }
                 catch (OperationCanceledException) when (cts.IsCancellationRequested) { state = HTTPRequestStates.TimedOut; }

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         static readonly HttpClient client = new HttpClient();
         byte[] bytes;
@@ -21,6 +21,9 @@ namespace UnityEngine
         public string error { get; private set; }   // null when the download succeeded
         public override bool keepWaiting => !isDone;
         public string text => bytes == null ? "" : Encoding.UTF8.GetString(bytes);
+
+        // Lets the downloaded data go.
+        public void Dispose() { bytes = null; }
 
         // A new blank texture on every call, the size of the image when the data is a PNG, else 1x1.
         public Texture2D texture =>

@@ -131,7 +131,8 @@ public partial class GameServer
                     {
                         string text;
                         try { text = answer(query); }
-                        catch (Exception e) { Console.Error.WriteLine(e); text = null; status = 500; }
+                        // A failing menu answers 500 with its error's message, as a PHP error page does.
+                        catch (Exception e) { Console.Error.WriteLine(e); text = e.Message; status = 500; }
                         if (text == null && status == 200)
                             status = 403;
                         body = Encoding.UTF8.GetBytes(text ?? string.Empty);

@@ -82,6 +82,25 @@ public class LevelEndTests
         Assert.Equal((0, 55, null), ((int)save["Levels"]["5"]["Stars"], (int)save["Gems"], save["Levels"]["6"]));
     }
 
+    /// <summary>Medals at 1, 2 and 4 s: a 3 s run gives one star; then 4 s less an elixir's 3 gives three stars at
+    /// 1 s, which count as 4 s against the 3 s record.</summary>
+    [Fact]
+    public void AnElixirRunKeepsItsStarsButCountsItsTimeBack()
+    {
+        using var s = Enter(5, HaveFourChickens, new[] { 1, 2, 4 });
+        s.Do("click Canvas/PanelGoals/Start");
+        s.Do("wait 3");
+        s.Do("click AddAnimals/AddAnimal1");
+        s.Do("click PanelResults/Panel/Buttons/Restart");
+        s.Do("click Canvas/PanelGoals/Start");
+        s.Do("wait 4");
+        s.Do("click Canvas/Elixir");
+        s.Do("click AddAnimals/AddAnimal1");
+        Assert.Equal(("00:01", "00:03", 3), (Text(s, "PanelResults/Panel/Time"), Text(s, "PanelResults/Panel/BestTime"), GlobalScript.Instance.levelObject.bestTime));
+        var save = JObject.Parse(PlayerPrefs.GetString("Save"));
+        Assert.Equal((3, 3), ((int)save["Levels"]["5"]["Stars"], (int)save["Levels"]["5"]["bestTime"]));
+    }
+
     [Fact]
     public void TwoLastProductsTakenInOneTapGiveTheResultsOnce()
     {

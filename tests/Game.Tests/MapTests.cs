@@ -38,6 +38,17 @@ public class MapTests
     }
 
     [Fact]
+    public void ASmallMapCanBeScrolledOnceItHasOpened()
+    {
+        using var s = Map(20, 2, new[] { 1 });
+        var content = s.Find("Canvas/Map/Content").transform;
+        s.Do("wait 1");
+        content.localPosition = new Vector3(-300, 0, 0); // as the scroll view moves it under a drag
+        s.Do("wait 1");
+        Assert.Equal(-300, content.localPosition.x);
+    }
+
+    [Fact]
     public void LevelsOpenByTheirKind()
     {
         using var s = Map(20, 10, new[] { 1, 1, 1, 1, 1, 1, 1, 2, 1 }, AllBuilt);
@@ -65,7 +76,7 @@ public class MapTests
     [Fact]
     public void MissingUpgradesAreBoughtBeforeTheLevelOpens()
     {
-        using var s = Map(20, 4, new[] { 2, 2, 2 });
+        using var s = Map(20, 4, new[] { 2, 2, 2 }, "6_0|7_1|8_1|9_1");
         s.Do("click Level4");
         Assert.Equal("show", s.Find<Animator>("Canvas/Upgrades").State());
         Assert.True(s.Find("Upgrades/Body/Card0/Arrow").activeSelf);
@@ -76,6 +87,10 @@ public class MapTests
         Assert.Equal((1, 10), (GlobalScript.Instance.Conditions[0], GlobalScript.Instance.GemsNumber));
         Assert.Contains("0_1", PlayerPrefs.GetString("Save"));
         Assert.Equal(("Dough Machine", "show"), (Text(s, "Upgrades/Description/Header"), s.Find<Animator>("Upgrades/Description").State()));
+        s.Do("click Upgrades/Description/Close");
+        s.Do("click Upgrades/Body/Card6/Upgrade");
+        s.Do("click Upgrades/Confirm/Yes");
+        Assert.Equal(("level 1", "x40"), (Text(s, "Upgrades/Description/Level"), Text(s, "Description/Warehouse/Boxes")));
         s.Do("click Upgrades/Description/Close");
         Assert.Contains("scene Game", s.Do("click Upgrades/Continue"));
         Assert.Equal(4, GlobalScript.Instance.levelNumber);

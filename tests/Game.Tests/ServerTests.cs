@@ -61,6 +61,17 @@ public class ServerTests
     }
 
     [Fact]
+    public void AServerErrorOnLoadLeavesTheLocalSave()
+    {
+        using var s = MapTests.Map(25, 3, new[] { 3, 1 });
+        s.Server.Players.Values.Single().UserData = "{"; // the server's load fails on it: 500 with the error's text
+        using var again = s.Restart();
+        again.Do("click Canvas/Play");
+        Assert.Equal((25, 3, 1), (GlobalScript.Instance.GemsNumber, GlobalScript.Instance.currentLevel, GlobalScript.Instance.levelsInfo[2].Stars));
+        Assert.Contains("\"Gems\":25", PlayerPrefs.GetString("Save"));
+    }
+
+    [Fact]
     public void AdIdsComeFromTheServer()
     {
         using var s = MapTests.Map(20, 2, new[] { 1 });

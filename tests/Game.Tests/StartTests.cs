@@ -8,8 +8,9 @@ public class StartTests
     [Fact]
     public void SplashLeadsToConnectAndStartOpensTheMap()
     {
-        using var s = MapTests.Map(25, 3, new[] { 3, 1 });
+        using var s = MapTests.Map(25, 3, new[] { 3, 1 }, ""); // an empty Conditions string reads as none
         Assert.Contains("\"Gems\":25", s.Server.Players.Values.Single().UserData);
+        Assert.Equal((0, 1), (GlobalScript.Instance.Conditions[0], GlobalScript.Instance.Conditions[6]));
         Assert.Equal(("4", "25"), (s.Find<TextMeshProUGUI>("Canvas/Stars").text, s.Find<TextMeshProUGUI>("Canvas/Gems").text));
     }
 
