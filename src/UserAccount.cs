@@ -389,7 +389,7 @@ namespace Fbctr
                 (BestHTTP.HTTPRequest request, BestHTTP.HTTPResponse response) =>
                 {
                     JSONObject answer = null;
-                    if (request.State == BestHTTP.HTTPRequestStates.Finished && response != null && response.DataAsText != string.Empty)
+                    if (request.State == BestHTTP.HTTPRequestStates.Finished && response != null && response.IsSuccess && response.DataAsText != string.Empty)
                     {
                         answer = new JSONObject(response.DataAsText);
                     }
