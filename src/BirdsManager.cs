@@ -16,8 +16,8 @@ public class BirdsManager : MonoBehaviour
     void Awake()
     {
         mapper = Camera.main.GetComponent<Mapper>();
-        // The list is replaced in Awake, so values set in the inspector are discarded and Start
-        // schedules no delayed birds.
+        // The list is replaced in Awake, so values set in the inspector are discarded; the level's
+        // delays are added to it by GameManager from the level file.
         birdsInitTime = new List<float>();
     }
 
