@@ -54,15 +54,16 @@ public class PanelResultsScript : MonoBehaviour
             GlobalScript.Instance.GemsNumber += rewardsEarned;
         }
 
-        //display best time, counted as the record counts it below
-        if (mapper.timePanelScript.CurrentTime +
+        // The time as the record counts it: each elixir's rollback duration is added back on.
+        // Rewinding with elixirs therefore cannot produce a lower record.
+        int countedTime = mapper.timePanelScript.CurrentTime +
             (mapper.gameManager.elixirsUsed *
-            mapper.stopTimeScript.rollbackTimeDuration)
-            < mapper.missionManager.bestTime)
+            mapper.stopTimeScript.rollbackTimeDuration);
+
+        //display best time
+        if (countedTime < mapper.missionManager.bestTime)
         {
-            bestTimeText.text = GetTimeTextFromSeconds(mapper.timePanelScript.CurrentTime +
-                (mapper.gameManager.elixirsUsed *
-                mapper.stopTimeScript.rollbackTimeDuration));
+            bestTimeText.text = GetTimeTextFromSeconds(countedTime);
         }
         else
         {
@@ -73,17 +74,9 @@ public class PanelResultsScript : MonoBehaviour
         // The stars are recorded whatever the time; LevelFinished keeps the most.
         GlobalScript.Instance.levelObject.Stars = starsEarned;
         //record only if time is better than current record in the level
-        if (mapper.timePanelScript.CurrentTime +
-            (mapper.gameManager.elixirsUsed *
-            mapper.stopTimeScript.rollbackTimeDuration) <
-            GlobalScript.Instance.levelObject.bestTime)
+        if (countedTime < GlobalScript.Instance.levelObject.bestTime)
         {
-            // The stored best time adds each elixir's rollback duration back on. Rewinding with
-            // elixirs therefore cannot produce a lower record.
-            GlobalScript.Instance.levelObject.bestTime =
-                mapper.timePanelScript.CurrentTime +
-                (mapper.gameManager.elixirsUsed *
-                mapper.stopTimeScript.rollbackTimeDuration);
+            GlobalScript.Instance.levelObject.bestTime = countedTime;
         }
 
         GlobalScript.Instance.LevelFinished();
